@@ -10,6 +10,7 @@ public class BaseWindow : BaseSprite
 
     private Callback callbackUICreated;
     private bool isModal;
+    private bool closeByBg;
     private bool showOpenAnimation;
     public bool showCloseAnimation;
     public Callback callbackOpenAnimShowed;
@@ -44,13 +45,14 @@ public class BaseWindow : BaseSprite
         createUI(packgeName, uiName, callback, isModal, showOpenAnimation, showCloseAnimation, callbackOpenAnimShowed, callbackCloseAnimShowed, true, true);
     }
 
-    public void createUI(string packgeName, string uiName, Callback callback, bool isModal = true, bool showOpenAnimation = true, bool showCloseAnimation = true, Callback callbackOpenAnimShowed = null, Callback callbackCloseAnimShowed = null, bool isTop = false, bool isTopTop = false)
+    public void createUI(string packgeName, string uiName, Callback callback, bool isModal = true, bool showOpenAnimation = true, bool showCloseAnimation = true, Callback callbackOpenAnimShowed = null, Callback callbackCloseAnimShowed = null, bool isTop = false, bool isTopTop = false, bool closeByBg = false, Callback onOpenEnd = null)
     {
+        this.closeByBg = closeByBg;
         this.callbackUICreated = callback;
         this.isModal = isModal;
         this.showOpenAnimation = showOpenAnimation;
         this.showCloseAnimation = showCloseAnimation;
-        this.callbackOpenAnimShowed = callbackOpenAnimShowed;
+        this.callbackOpenAnimShowed = onOpenEnd ?? callbackOpenAnimShowed;
         this.callbackCloseAnimShowed = callbackCloseAnimShowed;
         // Layer choice: TopTop wins over Top, and the default is Window.
         createUIAsync(packgeName, uiName, new Callback(onWinUICreated), false, isTopTop ? "TopTop" : (isTop ? "Top" : "Window"));
@@ -68,6 +70,10 @@ public class BaseWindow : BaseSprite
         if (mask != null && !isModal)
         {
             mask.visible = false;//去掉mask
+        }
+        if (mask != null && closeByBg)
+        {
+            mask.onClick.Set(Close);
         }
 
         if (!string.IsNullOrEmpty(eventNameOnOpen))

@@ -29,6 +29,8 @@ public class LargeNum
     /// 默认构造函数
     /// </summary>
     /// <returns></returns>
+    public static LargeNum ZERO { get { return new LargeNum(); } }
+
     public LargeNum()
     {
         // There is one base-1000 group per unit. nums[0] holds the lowest three digits and nums[i]

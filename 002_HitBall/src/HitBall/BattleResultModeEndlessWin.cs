@@ -1,7 +1,5 @@
 using System;
 using DG.Tweening;
-using Event_CallBack = System.Action<object>;
-using Callback = System.Action;
 using Callback_Boolean = System.Action<System.Boolean>;
 using EventCallback = System.Action<FairyGUI.EventContext>;
 

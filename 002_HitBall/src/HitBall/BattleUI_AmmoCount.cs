@@ -1,6 +1,4 @@
 using System;
-using Event_CallBack = System.Action<object>;
-using Callback = System.Action;
 using Callback_Boolean = System.Action<System.Boolean>;
 using EventCallback = System.Action<FairyGUI.EventContext>;
 

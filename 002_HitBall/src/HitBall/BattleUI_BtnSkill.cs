@@ -4,8 +4,6 @@ using DG.Tweening;
 
 using UnityEngine;
 
-using Event_CallBack = System.Action<object>;
-using Callback = System.Action;
 using Callback_Boolean = System.Action<System.Boolean>;
 using EventCallback = System.Action<FairyGUI.EventContext>;
 

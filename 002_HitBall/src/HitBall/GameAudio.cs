@@ -4,6 +4,8 @@ using UnityEngine;
 
 namespace HitBall
 {
+    public enum AudioType { Sound, Music }
+
     /// <summary>
     /// The url field is the lookup name used by Play and Stop. volume is the per-clip scale, which
     /// is multiplied by the global scales.

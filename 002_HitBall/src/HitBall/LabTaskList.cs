@@ -7,7 +7,7 @@ using UnityEngine;
 namespace HitBall
 {
 	/// <summary>
-	/// Lab task list. Tasks are grouped as claimable (DONE), in progress (INIT), then all others,
+	/// Lab task list. Tasks are grouped as claimable (DONE), in progress (DOING), then all others,
 	/// and each group is sorted by progress, highest first.
 	/// </summary>
 	public class LabTaskList : BaseComponent
@@ -88,7 +88,7 @@ namespace HitBall
 				// double rather than an exception.
 				info.progress = 1.0 * info.amount / info.task.amount;
 				if (info.state == PlayerTask.State.DONE) taskDones.Add(info);
-                else if (info.state == PlayerTask.State.INIT) taskDoings.Add(info);
+                else if (info.state == PlayerTask.State.DOING) taskDoings.Add(info);
 				else taskDoinged.Add(info);
             }
 			taskDones.Sort(compareTaskInfo);
@@ -146,11 +146,11 @@ namespace HitBall
             TaskInfo info = infos[index];
             GetChild(item, "desc").text = info.task.desc;
 			GetChild(item, "award").text = "x" + info.task.award;
-			GetChild(item, "awardCashPoint").text = "x" + LargeNum.ToShortString(info.task.cash_point);
+			GetChild(item, "awardCashPoint").text = "x" + LargeNum.ToShortString((ulong)info.task.cash_point);
 			item.asCom.GetController("cashpoint").selectedIndex = PlayerCashPoint.isEnabled && info.task.cash_point > 0 ? 1 : 0;
             Controller c = item.asCom.GetController("state");
 
-            if (info.state == PlayerTask.State.INIT)
+            if (info.state == PlayerTask.State.DOING)
             {
 				c.selectedIndex = 0;
                 GProgressBar c0 = GetChild(item, "prog").asProgress;

@@ -83,7 +83,7 @@ namespace HitBall
                 goBattleScene(sceneId, BattleCtrl.Mode.LAYER);
             });
         }
-        public void goBattleScene(int sceneId, BattleCtrl.Mode battleMode)
+        public void goBattleScene(int sceneId, int battleMode)
         {
             // The menu closes before the mode is set and the scene is switched.
             MainUI.Close();

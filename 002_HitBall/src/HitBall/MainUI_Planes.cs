@@ -210,14 +210,14 @@ namespace HitBall {
 			// Sales that CanSellTank allows go through at once; others ask for confirmation, and a
 			// refusal returns the piece to its slot.
 			if (PlayerData.me.CanSellTank(tank.playerTank.tankId)) {
-				LargeNum sellGold = PlayerData.me.SellTank(tank.planeId);
+				LargeNum sellGold = PlayerData.me.SellTank(tank.planeId, false);
 				sellEffect.PlayAnim(sellGold, null);
 				PlayerGuide.CheckNextGuide();
 				return true;
 			}
 			new SellTankWin(tank.planeId, delegate(bool isSell) {
 				if (isSell) {
-					LargeNum largeNum = PlayerData.me.SellTank(tank.planeId);
+					LargeNum largeNum = PlayerData.me.SellTank(tank.planeId, true);
 					sellEffect.PlayAnim(largeNum, null);
 				} else {
 					setTankToFront(tank);

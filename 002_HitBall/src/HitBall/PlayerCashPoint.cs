@@ -48,7 +48,7 @@ namespace HitBall
                 return;
             }
             
-            DOCashRange[] cashRanges = DataConfig.GetCashRangesOf(typeId);
+            List<DOCashRange> cashRanges = DataConfig.GetCashRangesOf(typeId);
             foreach (DOCashRange config in cashRanges)
             {
                 ranges.Add(new CashRange(config.got1, config.got2, config.random1, config.random2));

@@ -5,6 +5,8 @@ using SimpleJSON;
 
 namespace HitBall
 {
+    public enum CashTaskState { Doing, DoingTop, Done, GotReward }
+
     /// <summary>
     /// Progress of one cash task; amount is the current count, or -1 once the reward has been
     /// taken.

@@ -36,7 +36,7 @@ namespace HitBall
 
 			GetChild("shengchanlv").asLabel.title = string.Format(GameStrings.Get("fmtPlayerIncomeRate"), p.GetRateIncome() * 100);
 
-			GetChild("shouru").asLabel.title = string.Format(GameStrings.Get("fmtPlayerIncome"), LargeNum.ToShortString(p.GetIncomePerSeconds()));
+			GetChild("shouru").asLabel.title = string.Format(GameStrings.Get("fmtPlayerIncome"), LargeNum.ToShortString((ulong)p.GetIncomePerSeconds()));
 
 			GetChild("level").asCom.GetChild("txt").text = PlayerData.me.level.ToString();
 			GetChild("level").asCom.GetChild("exp").asProgress.max = p.expNextLevel;

@@ -1,6 +1,8 @@
 using HitBall;
 namespace HitBall
 {
+public enum TankState { Normal, Boxed, GoldBoxed }
+
 /// <summary>
 /// Payload for the TANK_OUTPUT event: which plane slot paid out and how much gold.
 /// </summary>

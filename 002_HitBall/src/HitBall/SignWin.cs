@@ -114,7 +114,7 @@ namespace HitBall
             // is granted once per click.
             PlayerSignIn.inst.DoSignIn();
 
-            new CongratulationWin(CongratulationItemType.DIAMOND, reward, null);
+            new CongratulationWin(CongratulationItemType.DIAMOND, reward);
             PlayerData.me.AddDiamond(reward);
 
             PlayerTask.AddAmount("finishSignIn", 1);
@@ -137,7 +137,7 @@ namespace HitBall
 
             PlayerSignIn.inst.DoSignIn();
 
-            new CongratulationWin(CongratulationItemType.DIAMOND, rewardBuyAd, null);
+            new CongratulationWin(CongratulationItemType.DIAMOND, rewardBuyAd);
             PlayerData.me.AddDiamond(rewardBuyAd);
 
             PlayerTask.AddAmount("finishSignIn", 1);

@@ -5,6 +5,8 @@ using UnityEngine;
 
 namespace HitBall
 {
+    public enum SuperLuckyItemType { iPhone11Shards, HuaweiP30proShards, Gold }
+
     /// <summary>
     /// Lazy singleton that holds daily spin counts and shard or gold balances in PlayerPrefs.
     /// </summary>
