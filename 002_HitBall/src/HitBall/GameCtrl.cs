@@ -66,11 +66,14 @@ namespace HitBall
             Debug.Log("isTestAd = " + isTestAd);
             Debug.Log("isOverSeaVersion = " + isOverSeaVersion);
 
-            // The overseas build skips the signature check, so onCheckSignatureSucc never runs
-            // there and none of its setup happens.
+            // The overseas build skips the signature check and starts at once.
             if (!isOverSeaVersion)
             {
                 Wb.CoreManager.Instance.CheckSignature(onCheckSignatureSucc, onCheckSignatureFail);
+            }
+            else
+            {
+                onCheckSignatureSucc();
             }
         }
 
