@@ -3,11 +3,13 @@ using Wb;
 public class PayUtils
 {
     /// <summary>
-    /// These names are only event keys; nothing here dispatches them.
+    /// The pay results PayManager answers with; each is dispatched as the event of that name.
     /// </summary>
     public const string EVENT_PAY_SUCCESS = "1Pay_success";
     public const string EVENT_PAY_FAIL = "2Pay_fail";
     public const string EVENT_PAY_CANCEL = "3Pay_cancel";
+
+    static PayUtils() { PayManager.Instance.onPayResult = result => EventManager.GetInstance.DispatchEvent(result); }
 
     /// <summary>
     /// 是否有独立计费通道

@@ -240,6 +240,12 @@ namespace FairyGUI
                     GObject child = Build(c, null);
                     if (child != null)
                         comp.AddChild(child);
+                    // A tab: controller="NAME" page="ID" selects that page of this component's controller on a click.
+                    if (child is GButton tab && c.HasAttribute("controller"))
+                    {
+                        tab.relatedController = comp.GetController(c.GetAttribute("controller"));
+                        tab.relatedPageId = c.GetAttribute("page");
+                    }
                 }
             }
         }

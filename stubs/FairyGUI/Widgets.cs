@@ -18,10 +18,14 @@ namespace FairyGUI
         public string title;
         public bool selected;
         public ButtonMode mode;
+        public Controller relatedController;
+        public string relatedPageId;
         public override string text { get { return title; } set { title = value; } }
 
         internal void ToggleByClick()
         {
+            if (relatedController != null)
+                relatedController.selectedPage = relatedPageId;
             if (mode == ButtonMode.Check || (mode == ButtonMode.Radio && !selected))
             {
                 selected = !selected;
