@@ -59,6 +59,12 @@ public static class Host
                 if (from == null || to == null || !from.Drag(to.LocalToGlobal(Vector2.zero)))
                     return Fail("cannot drag " + string.Join(" ", cmd.Skip(1)));
                 break;
+            case "type":
+                GTextInput input = Find(cmd.ElementAtOrDefault(1) ?? "") as GTextInput;
+                if (input == null) return Fail("cannot type into " + cmd.ElementAtOrDefault(1));
+                input.text = string.Join(" ", cmd.Skip(2));
+                input.onChanged.Call();
+                break;
             case "key":
                 if (cmd.ElementAtOrDefault(1) != "escape") return Fail("keys: escape");
                 EngineLoop.PressKey(KeyCode.Escape);
@@ -78,9 +84,9 @@ public static class Host
                 quit = true;
                 return true;
             default:
-                return Fail("commands: click PATH, drag PATH TO_PATH, key escape, wait SECONDS, focus off|on, show, quit");
+                return Fail("commands: click PATH, drag PATH TO_PATH, type PATH TEXT, key escape, wait SECONDS, focus off|on, show, quit");
         }
-        EngineLoop.Advance(STEP_AFTER_COMMAND);
+        if (!quit) EngineLoop.Advance(STEP_AFTER_COMMAND);
         return true;
     }
 

@@ -62,6 +62,7 @@ namespace HitBall {
 			GetChild("btnSet").onClick.Set(() => { new SettingWin(); });
 			AddComp(new MainUI_BtnShop(GetChild("btnShop")));
 			AddComp(new MainUI_AirDrop(GetChild("uav")));
+			AddComp(new MainUI__BtnLJSSJ(GetChild("btnLJSSJ")));
 			AddComp(new MainUI__Hongbao(view));
 
 			AddEventListener("PLAYER_UNLOCK_TANK", onUnloadTank);
