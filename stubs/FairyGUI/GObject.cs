@@ -201,6 +201,7 @@ namespace FairyGUI
             for (GObject o = this; o != null; o = o.parent)
                 o.onTouchBegin.Call();
             (this as GButton)?.ToggleByClick();
+            (this as GComboBox)?.ShowDropdown();
             for (GObject o = this; o != null; o = o.parent)
             {
                 o.onClick.Call();

@@ -240,6 +240,12 @@ namespace FairyGUI
                     GObject child = Build(c, null);
                     if (child != null)
                         comp.AddChild(child);
+                    // controller="c" page="p" makes the button a tab: a tap selects page p of c.
+                    if (child is GButton tab && c.HasAttribute("controller"))
+                    {
+                        tab.relatedController = comp.GetController(c.GetAttribute("controller"));
+                        tab.relatedPageId = c.GetAttribute("page");
+                    }
                 }
             }
         }

@@ -15,10 +15,25 @@ namespace FairyGUI
 
     public class GButton : GComponent
     {
+        bool _selected;
         public string title;
-        public bool selected;
         public ButtonMode mode;
+        public Controller relatedController;
+        public string relatedPageId;
         public override string text { get { return title; } set { title = value; } }
+
+        // Shown through the button's own controller "button" (page 1 = selected), as in FairyGUI.
+        public bool selected
+        {
+            get { return _selected; }
+            set
+            {
+                _selected = value;
+                Controller c = GetController("button");
+                if (c != null)
+                    c.selectedIndex = value ? 1 : 0;
+            }
+        }
 
         internal void ToggleByClick()
         {
@@ -27,6 +42,8 @@ namespace FairyGUI
                 selected = !selected;
                 onChanged.Call();
             }
+            if (relatedController != null)
+                relatedController.selectedPage = relatedPageId;
         }
     }
 
@@ -68,6 +85,24 @@ namespace FairyGUI
         {
             get { return selectedIndex >= 0 && selectedIndex < _items.Length ? _items[selectedIndex] : null; }
             set { selectedIndex = Array.IndexOf(_items, value); }
+        }
+
+        // A tap shows the dropdown on the root: a list of the items; a tap on one selects it.
+        internal void ShowDropdown()
+        {
+            GRoot.inst.GetChild("dropdown")?.Dispose();
+            GComponent dropdown = new GComponent { name = "dropdown" };
+            GList list = new GList { name = "list" };
+            foreach (string item in _items)
+                list.AddChild(new GButton { title = item });
+            list.onClickItem.Add(() =>
+            {
+                dropdown.Dispose();
+                selectedIndex = list.selectedIndex;
+                onChanged.Call();
+            });
+            dropdown.AddChild(list);
+            GRoot.inst.AddChild(dropdown);
         }
     }
 
