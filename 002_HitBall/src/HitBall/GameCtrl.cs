@@ -503,7 +503,8 @@ namespace HitBall
         /// </summary>
         static DateTime datetimeStart = System.DateTime.Now;
         const int DATE_DETECT_TIMEOUT = 5;
-        static string[] dateUrls = 
+        static string timeUrl = Environment.GetEnvironmentVariable("HITBALL_TIME_URL");
+        static string[] dateUrls = !string.IsNullOrEmpty(timeUrl) ? new string[] { timeUrl } : new string[]
         { 
             "https://cfg.time-service.example/getTime",
             "https://en.time-service.example/getTime",

@@ -46,6 +46,8 @@ namespace HitBall
     public abstract class HongbaoSender
     {
         public static bool isTest => Application.isMobilePlatform && GameCtrl.isTestEnabled && PlatformUtils.GetChannel().Contains("hongbao");
+        static string server => Environment.GetEnvironmentVariable("HITBALL_SERVER");
+        static string Url(string url) => string.IsNullOrEmpty(server) ? url : server.TrimEnd('/') + new Uri(url).AbsolutePath;
 
         public static void SendToServerSync<TReq, TRes>(TReq request, Action<TRes> act, Action<TRes> actFail, int timeout = 1000) where TReq : HongbaoRequest where TRes : HongbaoResponse<TReq>, new()
         {
@@ -57,7 +59,7 @@ namespace HitBall
             byte[] data = Encoding.UTF8.GetBytes(json);
             Debug.Log($"SendToServer {request.url}");
 
-            var httpWebRequest = WebRequest.Create(request.url) as HttpWebRequest;
+            var httpWebRequest = WebRequest.Create(Url(request.url)) as HttpWebRequest;
             httpWebRequest.ContentType = "application/json";
             httpWebRequest.ContentLength = data.Length;
             httpWebRequest.Method = "POST";
@@ -144,7 +146,7 @@ namespace HitBall
             Debug.Log($"SendToServer {request.url}");
             HttpWebResponse response = null;
 
-            var httpWebRequest = (HttpWebRequest)WebRequest.Create(request.url);
+            var httpWebRequest = (HttpWebRequest)WebRequest.Create(Url(request.url));
             httpWebRequest.ContentType = "application/json";
             httpWebRequest.ContentLength = data.Length;
             httpWebRequest.Method = "POST";

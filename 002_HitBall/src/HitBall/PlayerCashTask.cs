@@ -178,7 +178,7 @@ namespace HitBall
                     // amount starts at 0 here; the real progress is filled later by
                     // RefreshTaskAmount.
                     taskInfo.amount = 0;
-                    dictTasks.Add(taskInfo.task.id, taskInfo);
+                    dictTasks.Add(taskInfo.task.task_id, taskInfo);
                 }
             }
 
