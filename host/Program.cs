@@ -121,7 +121,7 @@ public static class Host
         return obj;
     }
 
-    /// <summary>Every visible object under GRoot: path, type, text, icon, progress and controllers.</summary>
+    /// <summary>Every visible object under GRoot: path, type, text, icon, progress, controllers and, if draggable, its position.</summary>
     public static string Screen()
     {
         StringBuilder sb = new StringBuilder("--- screen (game time " + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + " s)\n");
@@ -144,6 +144,8 @@ public static class Host
             if (c is GComponent)
                 foreach (Controller ctrl in ((GComponent)c).controllers)
                     line += "  [" + ctrl.name + "=" + ctrl.selectedIndex + "]";
+            Vector2 at = c.LocalToGlobal(Vector2.zero);
+            if (c.draggable) line += "  at " + Mathf.RoundToInt(at.x) + "," + Mathf.RoundToInt(at.y);
             sb.Append(line).Append('\n');
             Print(c, childPath, sb);
         }
