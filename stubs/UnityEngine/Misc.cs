@@ -74,14 +74,24 @@ namespace UnityEngine
         public static void Vibrate() { }
     }
 
-    // Physics: values are stored; nothing moves or collides. OverlapSphere looks at collider positions only.
+    // Physics: values are stored; nothing moves or collides. OverlapSphere and Raycast look at collider positions only:
+    // a ray hits the nearest collider on a masked layer that lies ahead of it, at that collider's depth along the ray.
     public static class Physics
     {
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default;
-            return false;
+            Vector3 d = direction.normalized;
+            float best = float.MaxValue;
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                float dist = Vector3.Dot(c.transform.position - origin, d);
+                if (!c.enabled || (layerMask & 1 << c.gameObject.layer) == 0 || dist < 0 || dist > maxDistance || dist >= best) continue;
+                best = dist;
+                hitInfo.point = origin + d * dist;
+            }
+            return best < float.MaxValue;
         }
         public static Collider[] OverlapSphere(Vector3 position, float radius) =>
             Object.FindObjectsOfType<Collider>().Where(c => c.enabled && Vector3.Distance(c.transform.position, position) <= radius).ToArray();

@@ -36,7 +36,8 @@ namespace UnityEngine
     }
 
     // Resources.Load reads EngineLoop.resourcesRoot: <path>.json/.xml/.txt/.bytes give a TextAsset, <path>.prefab a GameObject
-    // (not in the scene) whose children are the file's lines, <path>.wav/.ogg/.mp3 a blank AudioClip.
+    // (not in the scene) whose children are the file's lines, <path>.wav/.ogg/.mp3 a blank AudioClip. A prefab line's last part
+    // "+Type" adds the UnityEngine component Type to the object named before it ("+Collider" to the root, "1/+Collider" to child 1).
     public static class Resources
     {
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
@@ -97,6 +98,11 @@ namespace UnityEngine
                 Transform t = root.transform;
                 foreach (string part in line.Trim().Split('/', StringSplitOptions.RemoveEmptyEntries))
                 {
+                    if (part.StartsWith("+"))
+                    {
+                        t.go.AddComponent(typeof(Object).Assembly.GetType("UnityEngine." + part.Substring(1), true));
+                        break;
+                    }
                     Transform next = t.Find(part);
                     if (next == null)
                     {

@@ -21,6 +21,8 @@ namespace HitBall
             GameCtrl.PlayShortSound("Sound_defeat");
 
             GetChild("btnBack").onClick.Set(onClickBack);
+            // A tap on the background (closeByBg) leaves as btnBack does.
+            mask.onClick.Set(onClickBack);
             GetChild("btnPlay").onClick.Set(onClickPlay);
             GetChild("btnPlay").visible = GameCtrl.isChouJiangEnabled;
             adYansheng = AddComp(new AD_YuanSheng(GetChild("bannerAD"), "yuans"));

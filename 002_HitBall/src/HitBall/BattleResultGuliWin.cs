@@ -45,8 +45,9 @@ namespace HitBall
                 con.selectedIndex = 2;
                 PlayerTask.AddAmount("finishGuliWonderful", 1);
             }
-            // Closes by itself after 1.5 s.
+            // Closes by itself after 1.5 s, or at a tap on its background before that.
             doOnce(1.5f, onClose);
+            mask.onClick.Set(() => { if (Timers.inst.Exists(onClose)) { clearTimer(onClose); onClose(); } });
         }
 
         private void onClose(object o = null)
