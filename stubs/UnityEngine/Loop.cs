@@ -104,7 +104,7 @@ namespace UnityEngine
                 foreach (GameObject go in objects.ToArray())
                     if (!go.destroyed && go.transform.parentT == null && !go.keepOnLoad) Lifecycle.DestroyNow(go);
                 if (onSceneLoaded == null)
-                    Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings (scenes are not written): it is empty.");
+                    Debug.LogError("Scene '" + name + "' has not been added to the build settings (scenes are not written): it loads with no objects.");
                 try { onSceneLoaded?.Invoke(name); }
                 catch (Exception ex) { Debug.LogException(ex); }
                 op.doneFrame = frameCount;

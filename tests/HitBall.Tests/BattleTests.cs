@@ -118,7 +118,7 @@ namespace HitBall.Tests
         }
 
         [Fact]
-        public void LossOffersRevivesThenTheFailWindowAndItsBackgroundLeaves()
+        public void LossOffersRevivesThenTheFailWindowAndTheLuckyWheelLeadsBack()
         {
             Isolated.Run(s =>
             {
@@ -139,12 +139,30 @@ namespace HitBall.Tests
                 See("Window/BattleResultFuhuoWinUI");
                 Run("wait 7");
                 NotSee("BattleResultFuhuoWinUI");
-                See("Window/BattleResultFailWinUI/win/btnBack");
-                Run("click Window/BattleResultFailWinUI/mask");
+                Run("click Window/BattleResultFailWinUI/win/btnPlay");
+                See("Window/ChouJiangWinUI");
+                Run("click Window/ChouJiangWinUI/btnBack");
                 Run("wait 1");
                 See("Sprite/MainUI/btnStartGame/btnStart  GButton  \"第1关\"");
-                NotSee("BattleResultFailWinUI");
+                NotSee("BattleUI");
                 Assert.Equal(0, PlayerData.me.finishChapter);
+            }, Isolated.NewSave());
+        }
+
+        [Fact]
+        public void FailWindowBackgroundLeavesToTheMainScreen()
+        {
+            Isolated.Run(s =>
+            {
+                BattleScene.Use();
+                Host.Boot(s);
+                Run(Start);
+                Spend();
+                Run("click Window/BattleResultFuhuoWinUI/win/btnGo");
+                Run("click Window/BattleResultFailWinUI/mask");
+                Run("wait 1");
+                See("Sprite/MainUI/btnStartGame/btnStart");
+                NotSee("BattleUI");
             }, Isolated.NewSave());
         }
 
@@ -295,6 +313,27 @@ namespace HitBall.Tests
                 See("Sprite/MainUI/btnStartGame/btnEndless  GButton  \"无尽模式 最高1\"");
                 NotSee("BattleUI");
                 Assert.Equal(1f, Time.timeScale);
+            }, Isolated.NewSave());
+        }
+
+        [Fact]
+        public void TrialAmmoGuideLendsItsAmmoForTheBattle()
+        {
+            Isolated.Run(s =>
+            {
+                Prefs(s, "finishChapter=2,isNewPlayer=0");
+                BattleScene.Use();
+                Host.Boot(s);
+                Run(Start);
+                Clear();
+                Clear();
+                Assert.Equal(13, BattleCtrl.inst.chapterId);
+                See("Guide/GuideUI_Battle_TrialAmmo/ammo  GLoader  icon=ui://HitBall/paodan_icon_2");
+                Run("click Guide/GuideUI_Battle_TrialAmmo");
+                NotSee("GuideUI_Battle_TrialAmmo");
+                Run(Shoot);
+                Assert.NotNull(Object.FindObjectOfType<BattleAmmo2>());
+                Assert.True(PlayerGuide.inst.isGuideDone(10));
             }, Isolated.NewSave());
         }
 

@@ -54,7 +54,7 @@ namespace HitBall
         {
             closeAD();
             Close();
-            new ChouJiangWin();
+            new ChouJiangWin(true);
         }
         private void onClickBack()
         {
