@@ -95,8 +95,6 @@ namespace FairyGUI
             return controllers.Find(c => c.name == name);
         }
 
-        public Controller GetControllerAt(int index) { return controllers[index]; }
-
         public Transition GetTransition(string name)
         {
             return transitions.Find(t => t.name == name);
@@ -127,8 +125,6 @@ namespace FairyGUI
             onChanged = new EventListener(this, "onChanged");
         }
 
-        public int pageCount { get { return pages.Count; } }
-
         // Raises onChanged only when the index changes.
         public int selectedIndex
         {
@@ -154,13 +150,6 @@ namespace FairyGUI
             if (value < -1 || value >= pages.Count)
                 Debug.LogWarning("Controller " + name + " of " + parent?.name + " has no page " + value);
             _selectedIndex = value;
-        }
-
-        public void SetSelectedPage(string value)
-        {
-            int i = pages.IndexOf(value);
-            if (i >= 0)
-                SetSelectedIndex(i);
         }
     }
 

@@ -91,8 +91,6 @@ namespace FairyGUI
         public GList asList { get { return this as GList; } }
         public GComboBox asComboBox { get { return this as GComboBox; } }
         public GImage asImage { get { return this as GImage; } }
-        public GMovieClip asMovieClip { get { return this as GMovieClip; } }
-        public GGroup asGroup { get { return this as GGroup; } }
 
         // Positions only: each ancestor's x/y (GRoot's included) is added.
         public Vector2 LocalToGlobal(Vector2 pt)
@@ -150,12 +148,6 @@ namespace FairyGUI
         {
             Vector2 s = size;
             return GTween.Start(this, duration, t => size = new Vector2(GTween.Lerp(s.x, endValue.x, t), GTween.Lerp(s.y, endValue.y, t)));
-        }
-
-        public GTweener TweenFade(float endValue, float duration)
-        {
-            float s = alpha;
-            return GTween.Start(this, duration, t => alpha = GTween.Lerp(s, endValue, t));
         }
 
         public GTweener TweenRotate(float endValue, float duration)

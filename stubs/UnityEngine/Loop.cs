@@ -282,7 +282,6 @@ namespace UnityEngine
 
         public static float time => (float)now;
         public static float deltaTime => dt;
-        public static float unscaledTime => (float)unscaledNow;
         public static float unscaledDeltaTime => udt;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount => EngineLoop.frameCount;
@@ -301,14 +300,8 @@ namespace UnityEngine
         {
             foreach (Coroutine c in EngineLoop.coroutines) if (c.owner == this && c.root == routine) c.done = true;
         }
-        public void StopAllCoroutines() => EngineLoop.StopCoroutines(this);
 
         public void Invoke(string methodName, float time) => EngineLoop.AddInvoke(this, methodName, time, 0);
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            if (repeatRate <= 0.00001f) throw new UnityException("Invoke repeat rate has to be larger than 0.00001F");
-            EngineLoop.AddInvoke(this, methodName, time, repeatRate);
-        }
         public void CancelInvoke() => EngineLoop.invokes.RemoveAll(i => i.owner == this);
         public void CancelInvoke(string methodName) => EngineLoop.invokes.RemoveAll(i => i.owner == this && i.name == methodName);
         public bool IsInvoking() => EngineLoop.invokes.Any(i => i.owner == this);
@@ -368,6 +361,5 @@ namespace UnityEngine
         internal int doneFrame = int.MaxValue;
         public virtual bool isDone => EngineLoop.frameCount >= doneFrame;
         public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

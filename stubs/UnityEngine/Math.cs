@@ -266,7 +266,6 @@ namespace UnityEngine
 
         public Vector2 position { get { return new Vector2(x, y); } set { x = value.x; y = value.y; } }
         public Vector2 size { get { return new Vector2(width, height); } set { width = value.x; height = value.y; } }
-        public float xMin => x;
         public float yMin => y;
         public float xMax => x + width;
         public float yMax => y + height;

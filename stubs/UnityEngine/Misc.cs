@@ -27,7 +27,6 @@ namespace UnityEngine
             if (unityLogger.logEnabled) Console.Error.WriteLine(kind + (message ?? "Null"));
         }
         public static void Log(object message) => Write("", message);
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogException(Exception exception) => Write("Exception: ", exception);
@@ -44,7 +43,6 @@ namespace UnityEngine
         public static RuntimePlatform platform =>
             Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_PLATFORM"), true, out RuntimePlatform p) && Enum.IsDefined(p) ? p : RuntimePlatform.LinuxPlayer;
         public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
-        public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor;
         public static string persistentDataPath => EngineLoop.persistentDataPath;
         public static string streamingAssetsPath => Path.GetFullPath(Path.Combine(EngineLoop.resourcesRoot, "..", "StreamingAssets"));
         public static int targetFrameRate { get; set; } = -1;
@@ -59,7 +57,6 @@ namespace UnityEngine
         public static bool multiTouchEnabled { get; set; } = true;
         public static Vector3 mousePosition => EngineLoop.mousePosition;
         public static bool GetKeyDown(KeyCode key) => EngineLoop.keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => EngineLoop.keysDown.Contains(key);
     }
 
     public static class Screen

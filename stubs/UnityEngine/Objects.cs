@@ -229,7 +229,6 @@ namespace UnityEngine
             }
             Lifecycle.ApplyActiveChanges(before);
         }
-        public void DetachChildren() { foreach (Transform k in kids.ToArray()) k.SetParent(null, true); }
 
         public Transform Find(string path)
         {

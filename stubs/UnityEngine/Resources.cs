@@ -168,7 +168,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) { lock (gate) return S.ints.TryGetValue(key, out int v) ? v : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0) { lock (gate) return S.floats.TryGetValue(key, out float v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { lock (gate) return S.strings.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static bool HasKey(string key) { lock (gate) return S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key); }
         public static void DeleteKey(string key)
         {
             lock (gate) { Store s = S; dirty |= s.ints.Remove(key) | s.floats.Remove(key) | s.strings.Remove(key); }
