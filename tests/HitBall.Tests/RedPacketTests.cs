@@ -11,7 +11,7 @@ namespace HitBall.Tests
     {
         // Starts the red-packet server stand-in on a free port, points the settings at it and boots the game
         // until the network time has come (the time request runs in real time, the frames do not).
-        static void Boot(string save, string channel = "", string redPacketSwitch = "", bool server = true, bool redPacketServer = true)
+        internal static void Boot(string save, string channel = "", string redPacketSwitch = "", bool server = true, bool redPacketServer = true)
         {
             Environment.SetEnvironmentVariable("WB_CHANNEL", channel);
             Environment.SetEnvironmentVariable("WB_REDPACKET_SWITCH", redPacketSwitch);
@@ -30,7 +30,7 @@ namespace HitBall.Tests
             Assert.True(Host.Command("wait 1"));
         }
 
-        static void End()
+        internal static void End()
         {
             Server.Stop();
             foreach (string name in new[] { "WB_CHANNEL", "WB_REDPACKET_SWITCH", "HITBALL_TIME_URL", "HITBALL_SERVER" })

@@ -1,7 +1,5 @@
 using System;
-using System.Threading;
 using FairyGUI;
-using HongbaoServer;
 using UnityEngine;
 using Xunit;
 
@@ -25,26 +23,13 @@ namespace HitBall.Tests
         // Boots with the network time (and the red packets) from the server stand-in on 127.0.0.1.
         static void BootWithTime(string save)
         {
-            int port = Server.Start(0);
-            Environment.SetEnvironmentVariable("HITBALL_TIME_URL", "http://127.0.0.1:" + port + "/getTime");
-            Environment.SetEnvironmentVariable("HITBALL_SERVER", "http://127.0.0.1:" + port);
-            Host.Boot(save);
-            for (int i = 0; !GameCtrl.hasDetectDateTime && i < 250; i++)
-            {
-                Thread.Sleep(20);
-                EngineLoop.Step(0.02f);
-            }
+            RedPacketTests.Boot(save);
             Assert.True(GameCtrl.hasDetectDateTime);
-            Assert.True(Host.Command("wait 3"));
+            Assert.True(Host.Command("wait 2"));
             Click("TopTop/HongbaoCashOpenedWinUI/win/btnClose");
         }
 
-        static void End()
-        {
-            Server.Stop();
-            foreach (string name in new[] { "WB_CHANNEL", "HITBALL_TIME_URL", "HITBALL_SERVER" })
-                Environment.SetEnvironmentVariable(name, null);
-        }
+        static void End() => RedPacketTests.End();
 
         [Fact]
         public void LevelBadgeOpensTheTestPanelWhichAddsGoldAndDiamondsByTheAmountPicked()
