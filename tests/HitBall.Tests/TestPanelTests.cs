@@ -31,6 +31,16 @@ namespace HitBall.Tests
 
         static void End() => RedPacketTests.End();
 
+        // Boots with the network time, the day's 10 spins spent on the given day.
+        static void BootWithSpinsSpent(string save, DateTime day)
+        {
+            EngineLoop.persistentDataPath = save;
+            PlayerPrefs.SetInt("superlucky_chancesUsed", 10);
+            PlayerPrefs.SetString("superlucky_currDay", day.ToString());
+            PlayerPrefs.Save();
+            BootWithTime(save);
+        }
+
         [Fact]
         public void LevelBadgeOpensTheTestPanelWhichAddsGoldAndDiamondsByTheAmountPicked()
         {
@@ -285,11 +295,7 @@ namespace HitBall.Tests
             {
                 try
                 {
-                    EngineLoop.persistentDataPath = s;
-                    PlayerPrefs.SetInt("superlucky_chancesUsed", 10);
-                    PlayerPrefs.SetString("superlucky_currDay", DateTime.Today.ToString());
-                    PlayerPrefs.Save();
-                    BootWithTime(s);
+                    BootWithSpinsSpent(s, DateTime.Today);
                     new SuperLuckyWin();
                     Assert.True(Host.Command("wait 1"));
                     string screen = Host.Screen();
@@ -303,11 +309,7 @@ namespace HitBall.Tests
             {
                 try
                 {
-                    EngineLoop.persistentDataPath = s;
-                    PlayerPrefs.SetInt("superlucky_chancesUsed", 10);
-                    PlayerPrefs.SetString("superlucky_currDay", DateTime.Today.AddDays(-1).ToString());
-                    PlayerPrefs.Save();
-                    BootWithTime(s);
+                    BootWithSpinsSpent(s, DateTime.Today.AddDays(-1));
                     new SuperLuckyWin();
                     Assert.True(Host.Command("wait 1"));
                     Assert.Contains(L + "leftTimes/info  GTextField  \"剩余免费抽奖次数：2\"", Host.Screen());
@@ -376,11 +378,7 @@ namespace HitBall.Tests
             {
                 try
                 {
-                    EngineLoop.persistentDataPath = s;
-                    PlayerPrefs.SetInt("superlucky_chancesUsed", 10);
-                    PlayerPrefs.SetString("superlucky_currDay", DateTime.Today.ToString());
-                    PlayerPrefs.Save();
-                    BootWithTime(s);
+                    BootWithSpinsSpent(s, DateTime.Today);
                     Click("Sprite/MainUI/level");
                     Click(T + "superLucky/btnReset");
                     Assert.Contains("TopTop/TipFloatWinUI/win/tip  GLabel  \"请进入活动页后，再使用此功能\"", Host.Screen());
