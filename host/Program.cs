@@ -1,5 +1,5 @@
 // The host: does Unity's part for the game. It creates GameCtrl as the first scene would, steps frames of
-// game time, reads typed commands and prints the screen (every visible object under GRoot).
+// game time, reads typed commands and prints the screen (every object on screen under GRoot).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -52,11 +52,11 @@ public static class Host
         {
             case "click":
                 GObject obj = Find(cmd.Length > 1 ? cmd[1] : "");
-                if (obj == null || !obj.Click()) return Fail("cannot click " + cmd.ElementAtOrDefault(1));
+                if (obj == null || Beneath(obj) || !obj.Click()) return Fail("cannot click " + cmd.ElementAtOrDefault(1));
                 break;
             case "drag":
                 GObject from = Find(cmd.Length > 1 ? cmd[1] : ""), to = Find(cmd.Length > 2 ? cmd[2] : "");
-                if (from == null || to == null || !from.Drag(to.LocalToGlobal(Vector2.zero)))
+                if (from == null || to == null || Beneath(from) || !from.Drag(to.LocalToGlobal(Vector2.zero)))
                     return Fail("cannot drag " + string.Join(" ", cmd.Skip(1)));
                 break;
             case "type":
@@ -88,6 +88,27 @@ public static class Host
         }
         if (!quit) EngineLoop.Advance(STEP_AFTER_COMMAND);
         return true;
+    }
+
+    // As in FairyGUI a touch goes to the topmost object: a modal window's visible mask takes the taps meant for
+    // what lies beneath it, a window opened later on the same layer or any window on a higher layer among
+    // Window, Top and TopTop. The guide layer leads taps to their targets and blocks nothing.
+    static bool Beneath(GObject obj)
+    {
+        GObject layer = obj, window = null;
+        while (layer.parent != null && layer.parent != GRoot.inst) { window = layer; layer = layer.parent; }
+        if (layer.parent == null) return false;
+        for (int i = GRoot.inst.GetChildIndex(layer); i < GRoot.inst.numChildren; i++)
+        {
+            GComponent above = GRoot.inst.GetChildAt(i) as GComponent;
+            if (above == null || !above.shown || Array.IndexOf(new[] { "Window", "Top", "TopTop" }, above.name) < 0) continue;
+            for (int k = above == layer ? above.GetChildIndex(window) + 1 : 0; k < above.numChildren; k++)
+            {
+                GComponent w = above.GetChildAt(k) as GComponent;
+                if (w != null && w.shown && w.GetChild("mask") != null && w.GetChild("mask").shown) return true;
+            }
+        }
+        return false;
     }
 
     static bool Fail(string message)
@@ -127,7 +148,7 @@ public static class Host
         return obj;
     }
 
-    /// <summary>Every visible object under GRoot: path, type, text, icon, progress, controllers and, if draggable, its position.</summary>
+    /// <summary>Every object on screen under GRoot: path, type, text, icon, progress, controllers and, if draggable, its position.</summary>
     public static string Screen()
     {
         StringBuilder sb = new StringBuilder("--- screen (game time " + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + " s)\n");
@@ -140,7 +161,7 @@ public static class Host
         foreach (KeyValuePair<string, GObject> child in Children(obj))
         {
             GObject c = child.Value;
-            if (!c.visible) continue;
+            if (!c.shown) continue;
             string childPath = path.Length == 0 ? child.Key : path + "/" + child.Key;
             string line = childPath + "  " + c.GetType().Name;
             if (!string.IsNullOrEmpty(c.text)) line += "  \"" + c.text + "\"";

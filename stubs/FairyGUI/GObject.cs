@@ -23,6 +23,9 @@ namespace FairyGUI
         public float scaleX = 1, scaleY = 1;
         public float pivotX, pivotY;
         public PackageItem packageItem;
+        // FairyGUI's display gear, from the view: shown only while this controller is on one of these pages.
+        internal Controller gearController;
+        internal string[] gearPages;
 
         public GComponent parent { get; internal set; }
         public DisplayObject displayObject { get; internal set; }
@@ -171,13 +174,19 @@ namespace FairyGUI
             displayObject.Dispose();
         }
 
+        // On screen: visible, and its display gear (if any) is on one of its pages.
+        public bool shown
+        {
+            get { return visible && (gearController == null || System.Array.IndexOf(gearPages, gearController.selectedPage) >= 0); }
+        }
+
         // For the host and tests: false when this or an ancestor is hidden, disabled, untouchable or disposed.
         public bool canClick
         {
             get
             {
                 for (GObject o = this; o != null; o = o.parent)
-                    if (o.isDisposed || !o.visible || !o.touchable)
+                    if (o.isDisposed || !o.shown || !o.touchable)
                         return false;
                 return true;
             }

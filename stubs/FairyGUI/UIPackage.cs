@@ -235,11 +235,20 @@ namespace FairyGUI
                 }
                 else if (c.Name == "transition")
                     comp.transitions.Add(new Transition { name = c.GetAttribute("name"), duration = Num(c.GetAttribute("duration")) });
-                else
+                else if (c.Name != "gearDisplay")
                 {
                     GObject child = Build(c, null);
                     if (child != null)
                         comp.AddChild(child);
+                    // <gearDisplay controller="NAME" pages="ID,ID"/> inside a child: it shows only on those pages of this component's controller.
+                    XmlElement gear = c["gearDisplay"];
+                    if (child != null && gear != null)
+                    {
+                        child.gearController = comp.GetController(gear.GetAttribute("controller"));
+                        child.gearPages = gear.GetAttribute("pages").Split(',');
+                        if (child.gearController == null)
+                            Debug.LogWarning("FairyGUI: no controller " + gear.GetAttribute("controller") + " for the gear of " + child.name + " in " + comp.name);
+                    }
                     // A tab: controller="NAME" page="ID" selects that page of this component's controller on a click.
                     if (child is GButton tab && c.HasAttribute("controller"))
                     {
