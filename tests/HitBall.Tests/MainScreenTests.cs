@@ -21,6 +21,12 @@ namespace HitBall.Tests
             }
             PlayerPrefs.Save();
             Host.Boot(save);
+            // the sign-in window opens on boot (its close button shows after 1.2 s) and takes the taps
+            if (Host.Screen().Contains("Window/SignWinUI"))
+            {
+                Run("wait 1");
+                Run("click Window/SignWinUI/win/win/btnClose");
+            }
         }
 
         static void Run(string line)
@@ -40,11 +46,32 @@ namespace HitBall.Tests
         }
 
         [Fact]
+        public void SignWinOnAReturningPlayersBootTakesTheTapsMeantForTheMainScreenUntilClosed()
+        {
+            Isolated.Run(s =>
+            {
+                EngineLoop.persistentDataPath = s;
+                PlayerPrefs.SetInt("isNewPlayer", 0);
+                for (int i = 1; i <= PlayerGuide.GUID_COUNT; i++) PlayerGuide.inst.SetGuideDone(i);
+                PlayerPrefs.Save();
+                Host.Boot(s);
+                Assert.Contains("Window/SignWinUI/mask", Host.Screen());
+                Assert.False(Host.Command("click Sprite/MainUI/btnSet"));
+                Assert.DoesNotContain("SettingWinUI", Host.Screen());
+                Run("wait 1");
+                Run("click Window/SignWinUI/win/win/btnClose");
+                Run("click Sprite/MainUI/btnSet");
+                Assert.Contains("Window/SettingWinUI", Host.Screen());
+            }, Isolated.NewSave());
+        }
+
+        [Fact]
         public void QuickBuyPlacesATankAndEachBuyRaisesThePrice()
         {
             Isolated.Run(s =>
             {
                 Boot(s);
+                UnityEngine.Random.InitState(2);
                 Assert.Contains("Sprite/MainUI/buyTank  GButton  \"500\"", Host.Screen());
                 Run("click Sprite/MainUI/buyTank");
                 string screen = Host.Screen();
@@ -302,7 +329,7 @@ namespace HitBall.Tests
             Isolated.Run(s =>
             {
                 Boot(s);
-                Run("wait 6");
+                Run("wait 4");
                 Assert.DoesNotContain("Sprite/MainUI/place/hand", Host.Screen());
                 Run("wait 3");
                 Assert.Contains("Sprite/MainUI/place/hand", Host.Screen());

@@ -10,7 +10,7 @@ namespace HitBall.Tests
         const string Toast = "TopTop/TipFloatWinUI/win/tip  GLabel  ";
 
         // A level-6 player with tanks 6 and 5 waiting off the field (so no income moves the gold) and the
-        // guides done, as the game saves them.
+        // guides done and today signed, as the game saves them.
         static void Prepare(string save, string gold, string diamond, int planeCount = 9)
         {
             EngineLoop.persistentDataPath = save;
@@ -23,6 +23,7 @@ namespace HitBall.Tests
             PlayerPrefs.SetInt("tankHide1", 5);
             PlayerPrefs.SetString("gold", gold);
             PlayerPrefs.SetString("diamond", diamond);
+            PlayerPrefs.SetString("signedLastDay", DateTime.Today.ToShortDateString());
             for (int i = 1; i <= PlayerGuide.GUID_COUNT; i++) PlayerGuide.inst.SetGuideDone(i);
             PlayerPrefs.Save();
         }
@@ -31,6 +32,14 @@ namespace HitBall.Tests
         {
             Host.Boot(save);
             Assert.True(Host.Command("click Sprite/MainUI/btnShop"));
+        }
+
+        // The reward window takes the taps until its OK (shown after 2 s) is tapped and the reward has flown.
+        static void TakeReward()
+        {
+            Assert.True(Host.Command("wait 1"));
+            Assert.True(Host.Command("click Window/CongratulationWinUI/win/btnOK"));
+            Assert.True(Host.Command("wait 1"));
         }
 
         [Fact]
@@ -46,6 +55,7 @@ namespace HitBall.Tests
                 Assert.Equal(0, GameData.GetInt("ShopWin_opt", -1));
 
                 Assert.Contains(Shop + "tanks/list/ShopTankRow/btnGold  GButton  \"500\"", Host.Screen());
+                UnityEngine.Random.InitState(2);
                 Assert.True(Host.Command("click " + Shop + "tanks/list/ShopTankRow/btnGold"));
                 Assert.Contains(Toast + "\"购买成功\"", Host.Screen());
                 Assert.Equal("999,500", PlayerData.me.gold.ToStringN());
@@ -75,8 +85,8 @@ namespace HitBall.Tests
             {
                 Prepare(s, "100", "10");
                 OpenShop(s);
+                Assert.True(Host.Command("click " + Shop + "btnTanks"));
                 Assert.False(Host.Command("click " + Shop + "tanks/list/ShopTankRow#5/btnDiamond"));
-                Assert.False(Host.Command("click " + Shop + "items/list/ShopItemRow/btnDiamond"));
 
                 Assert.True(Host.Command("click " + Shop + "tanks/list/ShopTankRow/btnGold"));
                 Assert.Contains("Window/FreeGoldWinUI/win/btnPlay  GButton  \"x2.64k\"", Host.Screen());
@@ -84,6 +94,8 @@ namespace HitBall.Tests
                 Assert.DoesNotContain("FreeGoldWinUI", Host.Screen());
                 Assert.Empty(PlayerData.me.tanks);
 
+                Assert.True(Host.Command("click " + Shop + "btnItems"));
+                Assert.False(Host.Command("click " + Shop + "items/list/ShopItemRow/btnDiamond"));
                 Assert.True(Host.Command("click " + Shop + "items/list/ShopItemRow#4/btnGold"));
                 Assert.Equal(0, PlayerData.me.tankBuffPriceLevel);
                 Assert.True(Host.Command("click Window/FreeGoldWinUI/win/btnPlay"));
@@ -101,17 +113,23 @@ namespace HitBall.Tests
             {
                 Prepare(s, "0", "0");
                 OpenShop(s);
+                Assert.True(Host.Command("click " + Shop + "btnTanks"));
                 for (int i = 0; i < 4; i++)
                 {
                     Assert.Contains(Shop + "tanks/free/amount  GTextField  \"x2.64k\"", Host.Screen());
                     Assert.True(Host.Command("click " + Shop + "tanks/free/btnPlay"));
                     Assert.Contains("Window/CongratulationWinUI/win/amount  GTextField  \"x2.64k\"", Host.Screen());
+                    TakeReward();
                 }
+                Assert.DoesNotContain(Shop + "tanks/free", Host.Screen());
+                Assert.True(Host.Command("click " + Shop + "btnItems"));
                 for (int i = 0; i < 5; i++)
+                {
                     Assert.True(Host.Command("click " + Shop + "items/free/btnPlay"));
+                    TakeReward();
+                }
                 Assert.Equal("10,560", PlayerData.me.gold.ToStringN());
                 Assert.Equal("25", PlayerData.me.diamond.ToStringN());
-                Assert.DoesNotContain(Shop + "tanks/free", Host.Screen());
                 Assert.DoesNotContain(Shop + "items/free", Host.Screen());
                 Assert.True(Host.Command("quit"));
             }, save);
@@ -122,7 +140,9 @@ namespace HitBall.Tests
                 PlayerPrefs.SetString("freeGold_resetTime", DateTime.Now.AddSeconds(-1).ToString());
                 PlayerPrefs.Save();
                 OpenShop(s);
+                Assert.True(Host.Command("click " + Shop + "btnTanks"));
                 Assert.Contains(Shop + "tanks/free/amount  GTextField  \"x2.64k\"", Host.Screen());
+                Assert.True(Host.Command("click " + Shop + "btnItems"));
                 Assert.DoesNotContain(Shop + "items/free", Host.Screen());
             }, save);
         }
@@ -134,22 +154,25 @@ namespace HitBall.Tests
             {
                 Prepare(s, "1000000", "1000");
                 OpenShop(s);
+                Assert.True(Host.Command("click " + Shop + "btnItems"));
                 // 2 hours of tanks 6 and 5 (163 + 78 gold a second)
                 Assert.Contains("[img]ui://HitBall/coin[/img] 1.74m", Host.Screen());
                 Assert.True(Host.Command("click " + Shop + "items/list/ShopItemRow/btnDiamond"));
                 Assert.Contains("Window/CongratulationWinUI/win/amount  GTextField  \"x1.74m\"", Host.Screen());
                 Assert.Equal("2,735,200", PlayerData.me.gold.ToStringN());
                 Assert.Equal("980", PlayerData.me.diamond.ToStringN());
+                TakeReward();
 
                 Assert.True(Host.Command("click " + Shop + "items/list/ShopItemRow#4/btnGold"));
                 Assert.Equal(1, PlayerData.me.tankBuffPriceLevel);
-                Assert.Contains(Shop + "tanks/list/ShopTankRow/btnGold  GButton  \"474\"", Host.Screen());
                 Assert.Contains(Shop + "items/list/ShopItemRow#4/name  GRichTextField  \"坦克降价10%\"", Host.Screen());
 
                 Assert.True(Host.Command("click " + Shop + "items/list/ShopItemRow#5/btnGold"));
                 Assert.Equal(1, PlayerData.me.tankBuffShouYiLevel);
                 Assert.Contains("Sprite/MainUI/shouyilv  GLabel  \"收益率110%\"", Host.Screen());
                 Assert.Equal("2,705,200", PlayerData.me.gold.ToStringN());
+                Assert.True(Host.Command("click " + Shop + "btnTanks"));
+                Assert.Contains(Shop + "tanks/list/ShopTankRow/btnGold  GButton  \"474\"", Host.Screen());
             }, Isolated.NewSave());
         }
 
@@ -168,6 +191,7 @@ namespace HitBall.Tests
                 Assert.Contains(Toast + "\"购买成功\"", screen);
                 Assert.Equal("1,735,200", PlayerData.me.gold.ToStringN());
                 Assert.Equal("80", PlayerData.me.diamond.ToStringN());
+                TakeReward();
                 Assert.True(Host.Command("click Window/ShopTimeItemWinUI/win/win/btnClose"));
                 Assert.DoesNotContain("ShopTimeItemWinUI", Host.Screen());
             }, Isolated.NewSave());
@@ -181,6 +205,7 @@ namespace HitBall.Tests
             {
                 Prepare(s, "0", "100");
                 OpenShop(s);
+                Assert.True(Host.Command("click " + Shop + "btnItems"));
                 Assert.True(Host.Command("click " + Shop + "items/list/ShopItemRow#6/btnDiamond"));
                 Assert.True(Host.Command("click " + Shop + "items/list/ShopItemRow#7/btnDiamond"));
                 Assert.Equal("85", PlayerData.me.diamond.ToStringN());
