@@ -7,14 +7,19 @@ namespace HitBall.Tests
 {
     public class SideFeatureTests
     {
-        // A player past the main-screen guides (marked done through the game's own save), then the start.
-        static void Boot(string save)
+        // A player past the main-screen guides (marked done through the game's own save), then the start;
+        // unless kept, the sign-in window that opens over the main screen is closed as a player would.
+        static void Boot(string save, bool keepSignIn = false)
         {
             EngineLoop.persistentDataPath = save;
             foreach (int guide in new[] { 1, 2, 3, 4, 14, 15, 16, 17 })
                 PlayerGuide.inst.SetGuideDone(guide);
             PlayerPrefs.Save();
             Host.Boot(save);
+            if (keepSignIn)
+                return;
+            Do("wait 1");
+            Do("click Window/SignWinUI/win/win/btnClose");
         }
 
         static string Do(string command)
@@ -55,7 +60,7 @@ namespace HitBall.Tests
             string save = Isolated.NewSave();
             Isolated.Run(s =>
             {
-                Boot(s);
+                Boot(s, true);
                 string screen = Do("wait 1");
                 Assert.Contains("Window/SignWinUI/win  GComponent  [signedToday=0]  [ad=1]", screen);
                 Assert.Contains("Window/SignWinUI/win/btnGet  GButton  \"x10\"", screen);
@@ -67,18 +72,21 @@ namespace HitBall.Tests
                 Assert.Contains("Window/CongratulationWinUI/win/amount  GTextField  \"x20\"", screen);
                 Assert.DoesNotContain("SignWinUI", screen);
                 Assert.Equal("20", Diamonds());
+                Do("wait 2");
+                Do("click Window/CongratulationWinUI/win/btnOK");
+                Do("wait 2");
 
                 screen = Do("click Sprite/MainUI/left/btnSign");
                 Assert.Contains("Window/SignWinUI/win  GComponent  [signedToday=1]  [ad=0]", screen);
                 Assert.Contains("Window/SignWinUI/win/day0  GComponent  [day=0]  [got=1]", screen);
-                Assert.Contains("Window/SignWinUI/win/btnGet  GButton  \"x0\"", screen);
-                Do("click Window/SignWinUI/win/btnGet");
+                Assert.DoesNotContain("Window/SignWinUI/win/btnGet", screen);
+                Assert.False(Host.Command("click Window/SignWinUI/win/btnGet"));
                 Assert.Equal("20", Diamonds());
                 Assert.Equal(1, PlayerSignIn.inst.signedDayCount);
             }, save);
             Isolated.Run(s =>
             {
-                Boot(s);
+                Boot(s, true);
                 Assert.DoesNotContain("SignWinUI", Do("wait 1"));
                 Assert.Equal("20", Diamonds());
             }, save);
@@ -89,7 +97,7 @@ namespace HitBall.Tests
                 PlayerPrefs.SetInt("signedDayCount", 7);
                 PlayerPrefs.SetString("signedLastDay", DateTime.Today.AddDays(-1).ToShortDateString());
                 PlayerPrefs.Save();
-                Boot(s);
+                Boot(s, true);
                 string screen = Do("wait 1");
                 Assert.Contains("Window/SignWinUI/win/day6  GComponent  [day=6]  [got=0]", screen);
                 Assert.Contains("Window/SignWinUI/win/btnGet  GButton  \"x10\"", screen);
@@ -183,8 +191,12 @@ namespace HitBall.Tests
                 Boot(s);
                 PlayerData.me.level = 5;
                 PlayerData.me.AddDiamond(10);
+                Do("wait 2");
+                Do("click Window/LevelUpWinUI/win/btnOK");
                 string screen = Do("click Sprite/MainUI/btnsRightTop/btnChoujiang");
                 Assert.Contains("Window/ChouJiangWinUI/win/btnBuy  GButton  \"5\"", screen);
+                Assert.Contains("Window/ChouJiangHelpWinUI/win/win/btnClose", Do("click Window/ChouJiangWinUI/win/btnHelp"));
+                Assert.DoesNotContain("ChouJiangHelpWinUI", Do("click Window/ChouJiangHelpWinUI/win/win/btnClose"));
                 Assert.Contains("Window/ChouJiangWinUI/win  GComponent  [isChoujiang=1]", Do("click Window/ChouJiangWinUI/win/btnBuy"));
                 Assert.DoesNotContain("ChouJiangWinUI", Do("click Window/ChouJiangWinUI/btnBack"));
                 Assert.DoesNotContain("CongratulationWinUI", Do("wait 3"));
@@ -198,16 +210,16 @@ namespace HitBall.Tests
                 Assert.Contains("Window/CongratulationWinUI/win  GComponent  [itemType=1]", screen);
                 Assert.Contains("Window/CongratulationWinUI/win/amount  GTextField  \"x100\"", screen);
                 Assert.Equal("105", Diamonds());
+                Do("wait 2");
+                Do("click Window/CongratulationWinUI/win/btnOK");
+                Do("wait 2");
 
                 NextDraw(100, 35, 65);
                 Do("click Window/ChouJiangWinUI/win/btnPlay");
                 screen = Do("wait 2.1");
-                Assert.Contains("Window/CongratulationWinUI#2/win  GComponent  [itemType=3]", screen);
+                Assert.Contains("Window/CongratulationWinUI/win  GComponent  [itemType=3]", screen);
                 Assert.True(ItemBuffZengYi.inst.actived);
                 Assert.Equal("105", Diamonds());
-
-                Assert.Contains("Window/ChouJiangHelpWinUI/win/win/btnClose", Do("click Window/ChouJiangWinUI/win/btnHelp"));
-                Assert.DoesNotContain("ChouJiangHelpWinUI", Do("click Window/ChouJiangHelpWinUI/win/win/btnClose"));
             }, Isolated.NewSave());
         }
 
@@ -219,6 +231,9 @@ namespace HitBall.Tests
                 Boot(s);
                 Do("drag Sprite/MainUI/place/tanks/TankSlot/tank Sprite/MainUI/place/tanks/TankSlot#2/tank");
                 Assert.Equal(2, PlayerData.me.unlockTankId);
+                Do("wait 2");
+                Do("click Window/NewTankWinUI/win/btnOK");
+                Do("wait 2");
                 Assert.Contains("Window/TanksWinUI/win  GComponent  [opt=0]", Do("click Sprite/MainUI/show/btnSee"));
                 string screen = Host.Screen();
                 while (screen.Contains("Window/TanksWinUI/win/tank/btnLeft"))
@@ -275,6 +290,25 @@ namespace HitBall.Tests
                 Assert.Equal("10", Diamonds());
                 Assert.False(PlayerPaoDan.inst.GetInfo(2).isLocked);
                 Assert.Equal(2, PlayerPaoDan.inst.usingPaoDanId);
+            }, Isolated.NewSave());
+        }
+
+        [Fact]
+        public void TanksWinOffersNoAmmoUnlockWithTooFewDiamonds()
+        {
+            Isolated.Run(s =>
+            {
+                Boot(s);
+                PlayerData.me.finishChapter = 3;
+                PlayerData.me.unlockTankId = 3;
+                PlayerData.me.AddDiamond(30);
+                new TanksWin(PlayerPaoDan.inst.GetInfo(2));
+                string screen = Do("wait 0.5");
+                Assert.Contains("Window/TanksWinUI/win/paodan  GComponent  [state=3]", screen);
+                Assert.DoesNotContain("Window/TanksWinUI/win/paodan/btnUnlock", screen);
+                Assert.False(Host.Command("click Window/TanksWinUI/win/paodan/btnUnlock"));
+                Assert.Equal("30", Diamonds());
+                Assert.True(PlayerPaoDan.inst.GetInfo(2).isLocked);
             }, Isolated.NewSave());
         }
 
@@ -376,10 +410,11 @@ namespace HitBall.Tests
                 Assert.Contains("Sprite/MainUI/left  GComponent  [state=0]", Do("click Sprite/MainUI/left/bg"));
 
                 PlayerData.me.level = 5;
-                screen = Do("wait 1");
+                screen = Do("wait 2");
                 Assert.Contains("Sprite/MainUI/btnsRightTop/btnChoujiang/tip", screen);
                 Assert.Contains("Sprite/MainUI/btnsRightTop/btnLab/tip", screen);
                 Assert.DoesNotContain("btnTime/tip", screen);
+                Do("click Window/LevelUpWinUI/win/btnOK");
                 screen = Do("click Sprite/MainUI/btnsRightTop/btnChoujiang");
                 Assert.Contains("Window/ChouJiangWinUI", screen);
                 Assert.DoesNotContain("btnChoujiang/tip", screen);
