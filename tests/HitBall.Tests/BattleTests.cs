@@ -41,9 +41,9 @@ namespace HitBall.Tests
         }
 
         [Theory]
-        [InlineData("btnStart 0")]
-        [InlineData("btnEndless 1")]
-        [InlineData("btnTZ 2")]
+        [InlineData("btnStart 0 chapterInfo")]
+        [InlineData("btnEndless 1 chapterInfoEndless")]
+        [InlineData("btnTZ 2 chapterInfoTZ")]
         public void EachButtonReachesTheLoadingWindowAndTheBattleScreen(string button)
         {
             Isolated.Run(arg =>
@@ -62,6 +62,8 @@ namespace HitBall.Tests
                 See("Window/LoadingWinUI/win/progress  GProgressBar  10");
                 Run("wait 1");
                 See("Sprite/BattleUI  GComponent  [mode=" + b[1] + "]");
+                foreach (string panel in new[] { "chapterInfo", "chapterInfoEndless", "chapterInfoTZ" })
+                    Assert.Equal(panel == b[2], Host.Screen().Contains("Sprite/BattleUI/" + panel + "  GComponent"));
                 NotSee("LoadingWinUI");
                 Assert.Null(BattleCtrl.inst);
             }, button);
@@ -96,6 +98,7 @@ namespace HitBall.Tests
                 Assert.Equal(5, BattleCtrl.inst.subLevelId);
                 See("Guide/GuideUI_Battle_Skill");
                 Assert.Equal(100, GameData.GetInt("skillEnergy"));
+                Run("wait 1");
                 Run("click Sprite/BattleUI/btnSkill");
                 NotSee("Guide/GuideUI_Battle_Skill");
                 Assert.True(PlayerGuide.inst.isGuideDone(7));
@@ -106,6 +109,7 @@ namespace HitBall.Tests
                 Assert.Equal(1, PlayerData.me.finishChapter);
                 Assert.Equal("2", PlayerData.me.diamond.ToString());
                 Run("click Window/BattleResultSuccWinUI/win/btnPlay");
+                NotSee("Window/BattleResultSuccWinUI/win/btnGet");
                 See("Window/CongratulationWinUI/win/amount  GTextField  \"x6\"");
                 Assert.Equal("6", PlayerData.me.diamond.ToString());
                 Run("wait 2");
@@ -187,6 +191,7 @@ namespace HitBall.Tests
                 See("Window/BattleResultModeEndlessWinUI/win/diam  GLabel  \"x6\"");
                 Assert.Equal("6", PlayerData.me.diamond.ToString());
                 Run("click Window/BattleResultModeEndlessWinUI/win/btnGet");
+                NotSee("Window/BattleResultModeEndlessWinUI/win/btnPlay");
                 Run("wait 2");
                 Run("click Window/CongratulationWinUI/win/btnOK");
                 Run("wait 3");
@@ -200,10 +205,11 @@ namespace HitBall.Tests
         {
             Isolated.Run(s =>
             {
-                Prefs(s, "level=5,isNewPlayer=0");
+                Prefs(s, "level=5,isNewPlayer=0,planeCount=4,tankPlane1=1");
                 BattleScene.Use();
                 Host.Boot(s);
                 Run("click Sprite/MainUI/btnStartGame/btnTZ");
+                NotSee("Window/TiaoZhanWinUI/win/btnPlay");
                 Run("click Window/TiaoZhanWinUI/win/btnStart");
                 See("Sprite/BattleUI  GComponent  [mode=2]");
                 for (int i = 0; i < 5; i++) Clear();
@@ -215,6 +221,8 @@ namespace HitBall.Tests
                 Assert.Equal("2", PlayerData.me.diamond.ToString());
                 Assert.Equal(5, PlayerModeTiaoZhan.inst.chapterScore);
                 Run("click Window/BattleResultModeTiaoZhanWinUI/win/btnGet");
+                // The gold still flies: the window stays, its buttons gone.
+                Assert.False(Host.Command("click Window/BattleResultModeTiaoZhanWinUI/win/btnPlay"));
                 Run("wait 3");
                 See("Sprite/MainUI/btnStartGame/btnTZ  GButton  \"1:59:5");
                 Run("click Sprite/MainUI/btnStartGame/btnTZ");
@@ -260,6 +268,7 @@ namespace HitBall.Tests
                 Assert.False(BattleCtrl.inst.isUseSkill);
                 Run("wait 4");
                 See("Sprite/BattleUI/chapterInfoEndless/currScore/component  GLabel  \"4\"");
+                Run("click Window/BattleResultGuliWinUI/mask");
                 // Energy short of full: the button offers the video, which arms the skill.
                 See("Sprite/BattleUI/btnSkill/play");
                 Run("click Sprite/BattleUI/btnSkill");
@@ -307,6 +316,7 @@ namespace HitBall.Tests
                 Run("click Window/PauseWinUI/win/btnResume");
                 Run("wait 1");
                 See("Window/BattleResultGuliWinUI");
+                Run("click Window/BattleResultGuliWinUI/mask");
                 Run("click Sprite/BattleUI/btnPause");
                 Run("click Window/PauseWinUI/win/btnBack");
                 Run("wait 1");
@@ -345,6 +355,8 @@ namespace HitBall.Tests
                 PlayerCashPoint.isEnabled = true;
                 BattleScene.Use();
                 Host.Boot(s);
+                Run("wait 3");
+                Run("click TopTop/HongbaoCashOpenedWinUI/win/btnClose");
                 Run("click Sprite/MainUI/btnStartGameCashPoint/btnStart");
                 See("Sprite/BattleUI/paodan  GLabel  \"x17\"");
             }, Isolated.NewSave());
