@@ -5,12 +5,14 @@ namespace HitBall.Tests
 {
     public class LabGuideTests
     {
-        // Writes a save as the game keeps it (PlayerPrefs), before the first boot on it.
-        static void Save(string save, string ints)
+        // Writes a save as the game keeps it (PlayerPrefs), before the first boot on it; signed in today unless told not.
+        static void Save(string save, string ints, bool signed = true)
         {
             EngineLoop.persistentDataPath = save;
             foreach (string pair in ints.Split(' '))
                 PlayerPrefs.SetInt(pair.Split('=')[0], int.Parse(pair.Split('=')[1]));
+            if (signed)
+                PlayerPrefs.SetString("signedLastDay", System.DateTime.Today.ToShortDateString());
             PlayerPrefs.Save();
         }
 
@@ -128,17 +130,27 @@ namespace HitBall.Tests
             string save = Isolated.NewSave();
             Isolated.Run(s =>
             {
-                Save(s, PLAYER + " " + ALL_GUIDES_DONE + " level=7 exp=7");
+                Save(s, PLAYER + " " + ALL_GUIDES_DONE + " level=7 exp=7", false);
                 Host.Boot(s);
+                Assert.True(Host.Command("wait 1"));
+                Click("Window/SignWinUI/win/win/btnClose");
                 Click("Sprite/MainUI/btnsRightTop/btnLab");
                 Click("Window/LaboratoryWinUI/win/btnGetTask");
                 Assert.Contains("Sprite/LabTaskUI/energyCount  GLabel  \"10\"", Host.Screen());
                 Click("Sprite/LabTaskUI/btnBack");
 
+                Click("Sprite/MainUI/left/btnSign");
                 Click("Window/SignWinUI/win/btnGet");
+                Assert.True(Host.Command("wait 1"));
+                Click("Window/CongratulationWinUI/win/btnOK");
+                Assert.True(Host.Command("wait 1"));
                 Assert.True(Host.Command("drag Sprite/MainUI/place/tanks/TankSlot/tank Sprite/MainUI/place/tanks/TankSlot#2/tank"));
                 Assert.Equal(8, PlayerData.me.level);
                 Assert.Equal(1UL, PlayerTask.doing.GetAmount(PlayerTask.SIGN_IN));
+                Assert.True(Host.Command("wait 2"));
+                Click("Window/NewTankWinUI/win/btnOK");
+                Assert.True(Host.Command("wait 1"));
+                Click("Window/LevelUpWinUI/win/btnOK");
 
                 Click("Sprite/MainUI/btnsRightTop/btnLab");
                 string screen = Host.Screen();

@@ -106,7 +106,7 @@ namespace HitBall.Tests
                 {
                     Boot(s);
                     Assert.Contains("TopTop/HongbaoCashWinUI/win/amount  GTextField  \"新人红包\"", Host.Screen());
-                    Assert.True(Host.Command("wait 3"));
+                    Assert.True(Host.Command("wait 6"));
                     Assert.Contains("TopTop/HongbaoCashOpenedWinUI/win/amount  GTextField  \"15元\"", Host.Screen());
                     Assert.Equal(15f, PlayerCashPoint.inst.cash);
                     Click("TopTop/HongbaoCashOpenedWinUI/win/btnClose");
@@ -114,7 +114,7 @@ namespace HitBall.Tests
                     // Tank 2 brings the free packet, which opens by itself.
                     Assert.True(Host.Command("drag Sprite/MainUI/place/tanks/TankSlot/tank Sprite/MainUI/place/tanks/TankSlot#2/tank"));
                     Assert.Contains("TopTop/HongbaoCashWinUI/win/tipMsg  GTextField  \"合成新坦克可获得红包\"", Host.Screen());
-                    Assert.True(Host.Command("wait 3"));
+                    Assert.True(Host.Command("wait 6"));
                     float tank = PlayerCashPoint.inst.cashOfUnlockTank.gotTotal;
                     Assert.InRange(tank, 1f, 2f);
                     Assert.Contains("TopTop/HongbaoCashOpenedWinUI/win/amount  GTextField  \"" + tank.ToString("0.##") + "元\"", Host.Screen());
@@ -145,15 +145,17 @@ namespace HitBall.Tests
                 try
                 {
                     Boot(s);
-                    Assert.True(Host.Command("wait 3"));
+                    Assert.True(Host.Command("wait 6"));
                     Click("TopTop/HongbaoCashOpenedWinUI/win/btnClose");
                     Click("Sprite/MainUI/btnsRightTop/btnHongbao");
                     Assert.Contains(TaskItem(3) + "  GComponent  [state=0]", Host.Screen());
+                    Assert.False(Host.Command("click " + TaskItem(3) + "/btnGet"));
                     Click(TaskItem(3) + "/btnGo");
                     Assert.DoesNotContain("HongbaoTaskWinUI", Host.Screen());
                     Click("Window/SignWinUI/win/btnGet");
                     Assert.True(Host.Command("wait 2"));
                     Click("Window/CongratulationWinUI/win/btnOK");
+                    Assert.True(Host.Command("wait 1"));
 
                     // Signed once: task 3 is done and wants a video.
                     Click("Sprite/MainUI/btnsRightTop/btnHongbao");
@@ -161,7 +163,7 @@ namespace HitBall.Tests
                     Click(TaskItem(3) + "/btnGetAd");
                     Assert.Null(TaskItem(3));
                     Assert.Contains("TopTop/HongbaoCashWinUI/win/tipMsg  GTextField  \"完成任务可获得红包\"", Host.Screen());
-                    Assert.True(Host.Command("wait 2"));
+                    Assert.True(Host.Command("wait 5"));
                     Assert.Contains("TopTop/HongbaoCashOpenedWinUI/win/amount  GTextField  \"0.6元\"", Host.Screen());
                     Assert.Equal(15.6f, PlayerCashPoint.inst.cash, 3);
                     Click("TopTop/HongbaoCashOpenedWinUI/win/btnClose");
@@ -252,7 +254,7 @@ namespace HitBall.Tests
                 try
                 {
                     Boot(s, redPacketServer: false);
-                    Assert.True(Host.Command("wait 3"));
+                    Assert.True(Host.Command("wait 6"));
                     Click("TopTop/HongbaoCashOpenedWinUI/win/btnClose");
                     Click("Sprite/MainUI/btnsRightTop/CashPoint/btnTixian");
                     const string win = "TopTop/HongbaoTixian2WinUI/win/";
@@ -289,7 +291,7 @@ namespace HitBall.Tests
                 try
                 {
                     Boot(s);
-                    Assert.True(Host.Command("wait 3"));
+                    Assert.True(Host.Command("wait 6"));
                     Click("TopTop/HongbaoCashOpenedWinUI/win/btnClose");
 
                     // All normal chapters cleared: credited at once, again after the double video.
@@ -302,6 +304,7 @@ namespace HitBall.Tests
                     Click("TopTop/HongbaoCashOpenedWinUI/win/btnGet2");
                     Assert.Contains("TopTop/HongbaoCashOpenedWinUI/win/amount  GTextField  \"" + (x * 2).ToString("0.##") + "元\"", Host.Screen());
                     Assert.Equal(2 * x, PlayerCashPoint.inst.cashOfNormalMode.gotTotal, 3);
+                    Assert.True(Host.Command("wait 3"));
                     Click("TopTop/HongbaoCashOpenedWinUI/win/btnClose");
                     Assert.Equal("closed True", closed);
 
@@ -315,6 +318,7 @@ namespace HitBall.Tests
                     Assert.Contains("TopTop/HongbaoCashOpenedWinUI/win/amount  GTextField  \"5元\"", Host.Screen());
                     Assert.Equal(11f, PlayerCashPoint.inst.cash, 3);
                     Assert.Equal(0f, PlayerCashPoint.inst.cashOfEndlessMode.gotTotal);
+                    Assert.True(Host.Command("wait 3"));
                     Click("TopTop/HongbaoCashOpenedWinUI/win/btnClose");
 
                     // Lab task coins: paid when shown, paid again after the video.

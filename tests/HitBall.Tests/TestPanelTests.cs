@@ -25,7 +25,7 @@ namespace HitBall.Tests
         {
             RedPacketTests.Boot(save);
             Assert.True(GameCtrl.hasDetectDateTime);
-            Assert.True(Host.Command("wait 2"));
+            Assert.True(Host.Command("wait 5"));
             Click("TopTop/HongbaoCashOpenedWinUI/win/btnClose");
         }
 
@@ -176,6 +176,13 @@ namespace HitBall.Tests
                 Host.Boot(s);
                 PlayerData.me.AddExp(-PlayerData.me.exp);
                 Click("Sprite/MainUI/level");
+                Assert.True(Debug.unityLogger.logEnabled);
+                Click(T + "else/chkDebugLog");
+                Assert.Contains(T + "else/chkDebugLog  GButton  \"打开Debug日志\"  [button=0]", Host.Screen());
+                Assert.False(Debug.unityLogger.logEnabled);
+                Click(T + "else/chkDebugLog");
+                Assert.True(Debug.unityLogger.logEnabled);
+
                 Click(T + "else/btnAddExpHalf");
                 Assert.Contains("Sprite/MainUI/level/exp  GProgressBar  1/2", Host.Screen());
                 Click(T + "else/btnAddExpMax-1");
@@ -184,13 +191,6 @@ namespace HitBall.Tests
                 string screen = Host.Screen();
                 Assert.Contains("Sprite/MainUI/level/txt  GTextField  \"2\"", screen);
                 Assert.Contains("Window/LevelUpWinUI", screen);
-
-                Assert.True(Debug.unityLogger.logEnabled);
-                Click(T + "else/chkDebugLog");
-                Assert.Contains(T + "else/chkDebugLog  GButton  \"打开Debug日志\"  [button=0]", Host.Screen());
-                Assert.False(Debug.unityLogger.logEnabled);
-                Click(T + "else/chkDebugLog");
-                Assert.True(Debug.unityLogger.logEnabled);
             }, Isolated.NewSave());
         }
 
@@ -258,6 +258,7 @@ namespace HitBall.Tests
                     Click(L + "choujiang/btnChoujiang");
                     Assert.Contains(L + "choujiang  GComponent  [item=", Host.Screen());
                     Assert.Contains("[state=2]", Host.Screen());
+                    Assert.False(Host.Command("click " + L + "choujiang/btnChoujiang"));
                     Assert.True(Host.Command("wait 8"));
                     screen = Host.Screen();
                     Assert.Contains(L + "leftTimes/info  GTextField  \"剩余免费抽奖次数：1\"", screen);
@@ -301,6 +302,7 @@ namespace HitBall.Tests
                     string screen = Host.Screen();
                     Assert.Contains(L + "leftTimes/info  GTextField  \"明天再来重置10次免费次数！\"", screen);
                     Assert.Contains(L + "choujiang  GComponent  [item=8]  [state=1]", screen);
+                    Assert.False(Host.Command("click " + L + "choujiang/btnChoujiang"));
                     Assert.DoesNotContain(L + "leftTimes/sp", screen);
                 }
                 finally { End(); }
@@ -386,15 +388,15 @@ namespace HitBall.Tests
                     new SuperLuckyWin();
                     Assert.True(Host.Command("wait 1"));
                     Assert.Contains(L + "leftTimes/info  GTextField  \"明天再来重置10次免费次数！\"", Host.Screen());
+                    Click("Top/SuperLuckyWinUI/win/btnClose");
                     Click(T + "superLucky/btnReset");
                     Assert.Contains("TopTop/TipFloatWinUI/win/tip  GLabel  \"已重置活动抽奖次数\"", Host.Screen());
-                    Click("Top/SuperLuckyWinUI/win/btnClose");
+                    Click(T + "superLucky/chkCheat");
+                    Assert.Contains(T + "superLucky/chkCheat  GButton  \"抽奖次数设置为正常消耗\"", Host.Screen());
+
                     new SuperLuckyWin();
                     Assert.True(Host.Command("wait 1"));
                     Assert.Contains(L + "leftTimes/info  GTextField  \"剩余免费抽奖次数：2\"", Host.Screen());
-
-                    Click(T + "superLucky/chkCheat");
-                    Assert.Contains(T + "superLucky/chkCheat  GButton  \"抽奖次数设置为正常消耗\"", Host.Screen());
                     Click(L + "choujiang/btnChoujiang");
                     Assert.True(Host.Command("wait 8"));
                     Assert.Contains(L + "leftTimes/info  GTextField  \"剩余免费抽奖次数：2\"", Host.Screen());
@@ -451,6 +453,7 @@ namespace HitBall.Tests
                     // 15 of the new player's packet + 20 + 1.5.
                     Click("Sprite/MainUI/btnsRightTop/CashPoint/btnTixian");
                     Assert.Contains("TopTop/HongbaoTixian2WinUI/win/infos/total  GTextField  \"合计36.5元\"", Host.Screen());
+                    Click("TopTop/HongbaoTixian2WinUI/win/btnBack");
 
                     Click("Sprite/MainUI/level");
                     Click(C + "btnClear7");
