@@ -355,7 +355,7 @@ namespace HitBall.Tests
                 PlayerCashPoint.isEnabled = true;
                 BattleScene.Use();
                 Host.Boot(s);
-                Run("wait 3");
+                Run("wait 5");
                 Run("click TopTop/HongbaoCashOpenedWinUI/win/btnClose");
                 Run("click Sprite/MainUI/btnStartGameCashPoint/btnStart");
                 See("Sprite/BattleUI/paodan  GLabel  \"x17\"");

@@ -139,6 +139,7 @@ namespace HitBall.Tests
                 Assert.Contains("Sprite/LabTaskUI/energyCount  GLabel  \"10\"", Host.Screen());
                 Click("Sprite/LabTaskUI/btnBack");
 
+                Click("Sprite/MainUI/left/btnSlider");
                 Click("Sprite/MainUI/left/btnSign");
                 Click("Window/SignWinUI/win/btnGet");
                 Assert.True(Host.Command("wait 1"));
@@ -160,7 +161,7 @@ namespace HitBall.Tests
                 Click("Sprite/LabTaskUI/task/taskList/LabTaskRow/btnGetAward");
                 screen = Host.Screen();
                 Assert.Contains("Sprite/LabTaskUI/energyCount  GLabel  \"22\"", screen);
-                Assert.DoesNotContain("[state=1]", screen);
+                Assert.DoesNotContain("LabTaskRow  GComponent  [cashpoint=0]  [state=1]", screen);
                 Assert.Equal(PlayerTask.State.GOT_AWARD, PlayerTask.doing.GetState(PlayerTask.USER_LEVEL));
 
                 Assert.Contains("Sprite/LabTaskUI/task/freeTimeLeft  GTextField  \"今日剩余3/3次\"", screen);

@@ -76,6 +76,7 @@ namespace HitBall.Tests
                 Do("click Window/CongratulationWinUI/win/btnOK");
                 Do("wait 2");
 
+                Do("click Sprite/MainUI/left/btnSlider");
                 screen = Do("click Sprite/MainUI/left/btnSign");
                 Assert.Contains("Window/SignWinUI/win  GComponent  [signedToday=1]  [ad=0]", screen);
                 Assert.Contains("Window/SignWinUI/win/day0  GComponent  [day=0]  [got=1]", screen);
