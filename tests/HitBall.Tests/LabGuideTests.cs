@@ -41,6 +41,7 @@ namespace HitBall.Tests
                 Assert.True(Host.Command("wait 1"));
 
                 Assert.Contains("Guide/GuideUI_Main_BuyTank/op", Host.Screen());
+                Random.InitState(2);
                 Click("Sprite/MainUI/buyTank");
                 string screen = Host.Screen();
                 Assert.DoesNotContain("GuideUI_Main_BuyTank", screen);
