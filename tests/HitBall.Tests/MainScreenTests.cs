@@ -226,6 +226,7 @@ namespace HitBall.Tests
         {
             Isolated.Run(s =>
             {
+                UnityEngine.Random.InitState(2);
                 Boot(s);
                 Run("wait 30");
                 Assert.Contains(Tanks + "TankSlot#3/box  GLabel  icon=ui://HitBall/tank_box_02", Host.Screen());
