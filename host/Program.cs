@@ -93,6 +93,8 @@ public static class Host
     // As in FairyGUI a touch goes to the topmost object: a modal window's visible mask takes the taps meant for
     // what lies beneath it, a window opened later on the same layer or any window on a higher layer among
     // Window, Top and TopTop. The guide layer leads taps to their targets and blocks nothing.
+    static readonly string[] MODAL_LAYERS = { "Window", "Top", "TopTop" };
+
     static bool Beneath(GObject obj)
     {
         GObject layer = obj, window = null;
@@ -101,11 +103,12 @@ public static class Host
         for (int i = GRoot.inst.GetChildIndex(layer); i < GRoot.inst.numChildren; i++)
         {
             GComponent above = GRoot.inst.GetChildAt(i) as GComponent;
-            if (above == null || !above.shown || Array.IndexOf(new[] { "Window", "Top", "TopTop" }, above.name) < 0) continue;
+            if (above == null || !above.shown || Array.IndexOf(MODAL_LAYERS, above.name) < 0) continue;
             for (int k = above == layer ? above.GetChildIndex(window) + 1 : 0; k < above.numChildren; k++)
             {
                 GComponent w = above.GetChildAt(k) as GComponent;
-                if (w != null && w.shown && w.GetChild("mask") != null && w.GetChild("mask").shown) return true;
+                GObject mask = w?.GetChild("mask");
+                if (mask != null && w.shown && mask.shown) return true;
             }
         }
         return false;
