@@ -24,14 +24,12 @@ public class BaseVo
             _callbackGroup.CallBack = listener;
 
             callbackList.Add(_callbackGroup);
-            // Only the first listener for a name reaches EventManager; later ones are kept only
-            // locally.
             EventManager.GetInstance.AddEventListener(eventName, listener);
         }
         else
         {
-            // Listeners added here later never reach the hub and will not be dispatched.
             _callbackGroup.CallBack += listener;
+            EventManager.GetInstance.AddEventListener(eventName, listener);
         }
     }
 
@@ -71,10 +69,13 @@ public class BaseVo
     /// </summary>
     public virtual void Dispose()
     {
-        // Walks backwards because RemoveEventListener can shrink callbackList.
+        // Walks backwards because RemoveEventListener can shrink callbackList. Each listener is
+        // removed on its own, since the hub may hold them apart among other objects' listeners.
         for (int i = callbackList.Count - 1; i >= 0; --i)
         {
-            RemoveEventListener(callbackList[i].ArgName, callbackList[i].CallBack);
+            EventArg arg = callbackList[i];
+            foreach (Event_CallBack listener in arg.CallBack.GetInvocationList())
+                RemoveEventListener(arg.ArgName, listener);
         }
     }
 }

@@ -119,7 +119,11 @@ public class BaseWindow : BaseSprite
     public virtual void OnHide(Callback callback = null)
     {
         if (win == null)
+        {
+            // Nothing to animate: the callback still runs, so Close goes on to Dispose.
+            callback?.Invoke();
             return;
+        }
         win.SetPivot(0.5f, 0.5f);
         // Shrinks to 0 over 0.2 s, then runs the callback.
         tweenerAnim = win.TweenScale(Vector2.one * 0f, 0.2f).OnComplete(() =>

@@ -111,7 +111,11 @@ public class BaseWindow2 : BaseSprite
     public virtual void OnHide(Callback callback = null)
     {
         if (win == null)
+        {
+            // Nothing to animate: the callback still runs, so Close goes on to Dispose.
+            callback?.Invoke();
             return;
+        }
         win.SetPivot(0.5f, 0.5f);
         tweenerAnim = win.TweenScale(Vector2.one * 0f, 0.2f).OnComplete(() =>
         {

@@ -112,9 +112,9 @@ public class LargeNum
     /// <param name="value">ulong值</param>
     public LargeNum Set(ulong value)
     {
-        // "N0" inserts group separators, so 1234567 becomes "1,234,567" and is split on the
-        // commas.
-        return Set(string.Format("{0:N0}", value));
+        // "N0" in the invariant culture inserts commas, whatever the device's culture, so 1234567
+        // becomes "1,234,567" and is split on them.
+        return Set(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:N0}", value));
     }
     /// <summary>
     /// 分割字符串 “1,234,567”
@@ -136,6 +136,10 @@ public class LargeNum
         // Strings without commas are first expanded from unit or exponent form into plain digits.
         // They are then cut into three-digit groups from the right.
         unitTo000(ref str);
+        if (str.Length == 0)
+        {
+            return new string[0];
+        }
 
         var list = new System.Collections.Generic.List<string>();
         // The first group takes the leftover digits. "1234567" gives len 1 and cnt 2, so the

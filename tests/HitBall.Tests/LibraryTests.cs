@@ -1,3 +1,4 @@
+using System.Globalization;
 using WbAESLibrary;
 using Xunit;
 
@@ -36,6 +37,14 @@ namespace HitBall.Tests
             Assert.True(n.LitterThan(new LargeNum("1,000,000")));
             n.Decrease(21500UL);
             Assert.True(n.isZero);
+
+            // A device whose culture groups digits with dots keeps the whole number.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo dots = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            dots.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = dots;
+            try { Assert.Equal("1,234,567", new LargeNum(1234567UL).ToStringN()); }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using FairyGUI;
 using UnityEngine;
 using Xunit;
 
@@ -98,6 +99,14 @@ namespace HitBall.Tests
                 Assert.DoesNotContain("FreeGoldWinUI", Host.Screen());
                 Assert.Contains("Window/CongratulationWinUI/win/amount  GTextField  \"x2.64k\"", Host.Screen());
                 Assert.InRange(Gold(), 2740, 2800);
+
+                // Its OK flies the coins to the counter; none leaves the screen on the way.
+                Run("wait 2");
+                GObject fly = Host.Find("Window/CongratulationWinUI/win/fly");
+                Assert.True(Host.Find("Window/CongratulationWinUI/win/btnOK").Click());
+                EngineLoop.Advance(0.3f);
+                foreach (GObject coin in fly.parent.GetChildren())
+                    if (coin is GLoader && coin != fly) Assert.InRange(coin.y, -1334f, 2668f);
             }, Isolated.NewSave());
         }
 

@@ -193,6 +193,7 @@ namespace HitBall.Tests
         [Fact]
         public void WithdrawalFollowsTheTierRulesAndTheServer()
         {
+            string save = Isolated.NewSave();
             Isolated.Run(s =>
             {
                 try
@@ -221,6 +222,9 @@ namespace HitBall.Tests
                     Assert.Contains("/tip  GLabel  \"提现成功\"", screen);
                     Assert.Contains(win + "infos/cash  GTextField  \"现金5元\"", screen);
                     Assert.Equal(5f, PlayerCashPoint.inst.cash, 3);
+                    // All of it came from the new player's packet: what is left goes to the tank source.
+                    Assert.Equal(5f, PlayerCashPoint.inst.cashOfUnlockTank.gotTotal, 3);
+                    Assert.Equal(0f, PlayerCashPoint.inst.cashOfNormalMode.gotTotal);
                     Assert.True(HongbaoData.tixianConfigs[1].isComplete);
                     Assert.Contains("\"openid\"", GameData.GetString("wechat_userinfo"));
                     Assert.Equal(500, Server.UserOf("").balance);
@@ -239,9 +243,34 @@ namespace HitBall.Tests
                     Assert.Contains("TopTop/HongbaoRecordWinUI/win  GComponent  [noRecord=0]", screen);
                     Assert.Contains("TopTop/HongbaoRecordWinUI/win/list/HongbaoRecordItem/jine  GTextField  \"10\"", screen);
                     Assert.DoesNotContain("HongbaoRecordItem#2", screen);
+
+                    // Every tier withdrawn: the window opens with none chosen and withdraws nothing.
+                    foreach (TixianConfigActivity conf in HongbaoData.tixianConfigs) conf.isComplete = true;
+                    Click("TopTop/HongbaoRecordWinUI/win/btnClose");
+                    Click(win + "btnBack");
+                    Click("Sprite/MainUI/btnsRightTop/CashPoint/btnTixian");
+                    Assert.Contains(tier + "#2  GButton  \"10元\"", Host.Screen());
+                    Click(win + "btnTixian");
+                    Assert.Contains("/tip  GLabel  \"不可提现\"", Host.Screen());
+                    Assert.Single(Server.UserOf("").history);
+
+                    // Withdrawn down to 0: the next start does not give the new player's packet again.
+                    PlayerCashPoint.inst.DoTixian(5f);
+                    Assert.True(Host.Command("wait 1"));
                 }
                 finally { End(); }
-            }, Isolated.NewSave());
+            }, save);
+            Isolated.Run(s =>
+            {
+                try
+                {
+                    Boot(s);
+                    Assert.True(Host.Command("wait 3"));
+                    Assert.DoesNotContain("HongbaoCashWinUI", Host.Screen());
+                    Assert.Equal(0f, PlayerCashPoint.inst.cash);
+                }
+                finally { End(); }
+            }, save);
         }
 
         [Fact]

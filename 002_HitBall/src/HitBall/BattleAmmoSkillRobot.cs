@@ -47,7 +47,7 @@ public class BattleAmmoSkillRobot:MonoBehaviour
         Vector3 worldEndPos=Camera.main.ScreenToWorldPoint(endPos);
         RaycastHit hit2;
         // If either raycast misses the floor, this ball is destroyed and no robots or win follow.
-        if(Physics.Raycast(worldEndPos, Vector3.down,out hit2, 1000, LayerMask.GetMask("Floor"))){
+        if(skill!=null&&Physics.Raycast(worldEndPos, Vector3.down,out hit2, 1000, LayerMask.GetMask("Floor"))){
             //设置投掷物位置=射线检测到的位置
             skillEffect=new GameObject();skillEffect.name="skillEffect";
             skillEffect.transform.position=hit2.point;

@@ -12,6 +12,7 @@ public class BattleChapter:MonoBehaviour
         // Once true, neither check reports again, so success or failure fires at most once.
         haveCheckSuccOrFail=false;
         AddGoals(transform);
+        goalCount=GetComponentsInChildren<BattleGoal>().Length;
     }
     /**(递归)添加目标*/
     void AddGoals(Transform trans){

@@ -249,7 +249,7 @@ namespace HitBall
 			List<string> sounds = new List<string>();
 			sounds.Add("Sound_fire_ammo1");
 			sounds.Add("Sound_fire_ammo2");
-			sounds.Add("Sound_fire_ammo2");
+			sounds.Add("Sound_fire_ammo3");
 			sounds.Add("Sound_fire_ammo4");
 			sounds.Add("Sound_fire_ammo5");
 

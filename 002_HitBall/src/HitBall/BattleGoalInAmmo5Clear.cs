@@ -36,7 +36,7 @@ namespace HitBall
 				trans.SetParent(transform);
 				trans.localPosition = Vector3.zero;
 				trans.localScale = Vector3.one * 0.55f;
-				gameObject.AddComponent<BattleDisappear>().SetDuration(BattleCtrl.inst.ammo5ClearDuration).SetChangeScale(false);
+				gameObject.AddComponent<BattleDisappear>().SetDuration(duration).SetChangeScale(false);
 			});
 		}
 

@@ -5,6 +5,7 @@ namespace HitBall
 	public class BattleUI_MiaoZhun : BaseComponent
 	{
 		bool isRobotPrepared;
+		UnityEngine.Vector2 shootPos;
 
 		public BattleUI_MiaoZhun(GObject obj) : base(obj)
 		{
@@ -21,6 +22,7 @@ namespace HitBall
 			{
 				if (isRobotPrepared)
 				{
+					shootPos = Stage.inst.touchPosition;
 					obj.xy = obj.parent.GlobalToLocal(Stage.inst.touchPosition);
 					SetVisible(true);
 					// The aim marker plays at the touch point, and the shot fires when the
@@ -29,14 +31,18 @@ namespace HitBall
 					isRobotPrepared = false;
 				}
 			}
-			else doShoot();
+			else
+			{
+				shootPos = Stage.inst.touchPosition;
+				doShoot();
+			}
 		}
 
 		private void doShoot()
 		{
 			SetVisible(false);
-			// The touch position is read again at fire time, not when the tap happened.
-			UnityEngine.Vector2 localPos = Stage.inst.touchPosition;
+			// The position of the tap that started this shot, where the aim marker shows.
+			UnityEngine.Vector2 localPos = shootPos;
 			BattleCtrl.inst.Shoot(localPos);
 		}
 

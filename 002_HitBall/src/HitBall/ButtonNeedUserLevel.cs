@@ -20,7 +20,7 @@ namespace HitBall{
 
         public void CancelNeedLevel(){
             needUserLevel = 0;
-            SetTip();
+            SetTip(false);
         }
 
         /// <summary>

@@ -119,8 +119,10 @@ namespace HitBall
                     {
                         if (_isPlaySound)
                         {
-                            // Play restarts each clip from the start and ignores the mute state.
-                            info.audio.Play();
+                            // Only looping clips restart; a one-shot sound that has ended stays
+                            // silent.
+                            if (info.loop)
+                                info.audio.Play();
                         }
                         else
                         {
@@ -287,11 +289,12 @@ namespace HitBall
         }
 
         /// <summary>
-        /// The mute state is not checked, so changing a scale while muted makes sources audible
-        /// again.
+        /// While muted the sources stay at 0; unmuting applies the stored scales.
         /// </summary>
         void UpdateSoundVolume()
         {
+            if (_isMute)
+                return;
             foreach (var info in audioList)
             {
                 if (info.type == AudioType.Music)

@@ -575,15 +575,15 @@ namespace HitBall
                     }
                     else 
                     {
-                        // TryParse writes to datetimeStart even when another request has already
-                        // succeeded; in that case the already-adjusted start time is overwritten.
-                        if(DateTime.TryParse(wr.GetResponseHeader("Date"), out datetimeStart))
+                        // Parsed apart, so a late or unparsable answer leaves datetimeStart as it is.
+                        DateTime dateNet;
+                        if(DateTime.TryParse(wr.GetResponseHeader("Date"), out dateNet))
                         {
                             if(!hasDetectDateTime)
                             {
                                 // Subtracts the seconds since launch, so the value becomes the
                                 // launch time that TryGetTimeNow adds Time.time to.
-                                datetimeStart = datetimeStart.AddSeconds(-Time.time);
+                                datetimeStart = dateNet.AddSeconds(-Time.time);
                                 hasDetectDateTime = true;
                                 Debug.Log("get datetime " + datetimeStart + " from url : " + wr.url);
                                 EventManager.GetInstance.DispatchEvent("HAVE_DETECT_DATETIME", null);

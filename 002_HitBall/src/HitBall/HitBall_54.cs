@@ -104,7 +104,7 @@ namespace HitBall
 
 		public static int AIRDROP_COUNT
 		{
-			get { return timeItems.Count; }
+			get { return airDrops.Count; }
 		}
 		public static int AIRDROP_NEED_LEVEL = 5;
 		public static Dictionary<int, DOAirDrop> airDrops = new Dictionary<int, DOAirDrop>();

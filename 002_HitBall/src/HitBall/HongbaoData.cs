@@ -236,6 +236,8 @@ namespace HitBall
 			// An empty list from the server falls back to the local default amounts.
 			if(tixianConfigs.Count < 1){
 				sendTixianConfigLocal();
+				// The local fallback clears the records; the history that just came is kept.
+				tixianRecords.AddRange(response.data.withdrawHistory);
 			}else{
 				foreach(var conf in tixianConfigs){
 					// Any amount at or above the smallest default is marked type 3, which DoTixian

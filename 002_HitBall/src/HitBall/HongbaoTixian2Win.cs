@@ -164,14 +164,14 @@ namespace HitBall
         }
 
         /// <summary>
-        /// Rules by tier type: below 1 cannot be withdrawn; type 1 is a one-time tier that needs
-        /// unlockTankId of at least 5; any other type needs its amount to be no more than
-        /// cashTotal.
+        /// Rules by tier type: no tier selected or below 1 cannot be withdrawn; type 1 is a
+        /// one-time tier that needs unlockTankId of at least 5; any other type needs its amount
+        /// to be no more than cashTotal.
         /// </summary>
         private void gotoTixianAfterGetUserInfo()
         {
             TixianConfigActivity conf = jine.currConfig;
-            if (conf.type < 1)
+            if (conf == null || conf.type < 1)
             {
                 new TipFloatWin("不可提现", 1f);
             }

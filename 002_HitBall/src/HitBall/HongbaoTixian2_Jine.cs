@@ -18,14 +18,13 @@ namespace HitBall
         private float currJine;
 
         /// <summary>
-        /// Returns the config of the selected button; Find returns null when nothing is selected,
-        /// so this property then throws.
+        /// Returns the config of the selected button, or null when nothing is selected.
         /// </summary>
         public TixianConfigActivity currConfig
         {
             get
             {
-                return items.Find(v => v.selected).data as TixianConfigActivity;
+                return items.Find(v => v.selected)?.data as TixianConfigActivity;
             }
         }
 
@@ -55,9 +54,10 @@ namespace HitBall
                 item.width = conf.type == 1 ? xWidth : width;
                 items.Add(item);
             }
-            // Preselects the first tier that is not complete; if every tier is complete, Find
-            // returns null and this line throws.
-            items.Find(v => !(v.data as TixianConfigActivity).isComplete).selected = true;
+            // Preselects the first tier that is not complete; if every tier is complete, none is.
+            GButton first = items.Find(v => !(v.data as TixianConfigActivity).isComplete);
+            if (first != null)
+                first.selected = true;
         }
 
         /// <summary>

@@ -98,10 +98,14 @@ namespace HitBall
                         break;
                     }
                 }
-                if (currJine <= 0)
+                if (currJine <= 0 && items1.Count > 0)
                     currJine = (float)items1[0].data;
 
-                refreshJine();
+                // With no tier left to choose, nothing is selected.
+                if (currJine > 0)
+                    refreshJine();
+                else
+                    refreshBtnTixian();
             }
             else
                 refreshBtnTixian();

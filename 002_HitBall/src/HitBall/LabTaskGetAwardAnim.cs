@@ -62,8 +62,8 @@ namespace HitBall
         /// </summary>
         public override void Dispose()
         {
-            if (tx != null) tx.Kill(true);
-            if (ty != null) ty.Kill(true);
+            if (tx != null) tx.Kill(false);
+            if (ty != null) ty.Kill(false);
             base.Dispose();
         }
     }

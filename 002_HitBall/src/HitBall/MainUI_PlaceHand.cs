@@ -114,9 +114,9 @@ namespace HitBall
 
         public override void Dispose()
         {
-            // Completing the tween on kill runs OnComplete, which clears tweener first.
+            // Killed without completing, so OnComplete does not start the next move.
             if (tweener != null)
-                tweener.Kill(true);
+                tweener.Kill(false);
             tweener = null;
             base.Dispose();
         }

@@ -51,7 +51,7 @@ namespace HitBall
             var deltaY = height + padingY;
             // Near-square grid: 5 slots gives 3 columns and 2 rows, 540 by 330 pixels, centred on
             // the component.
-            var colCout = (int)Mathf.Ceil(Mathf.Sqrt(planeCount));
+            var colCout = Mathf.Max(1, (int)Mathf.Ceil(Mathf.Sqrt(planeCount)));
             var rowCout = (int)Mathf.Ceil((float)planeCount / (float)colCout);
             var allWidth = deltaX * colCout - padingX;
             var allHeight = deltaY * rowCout - padingY;
@@ -80,10 +80,11 @@ namespace HitBall
                 // Only the final row uses the narrower start x.
                 var x = row + 1 >= rowCout ? x00 : x0;
                 planes[i + 1].obj.SetXY(deltaX * col + x, deltaY * row + y0);
-                // Slots are only ever shown here, never hidden, so a lower count leaves extra
-                // slots visible.
                 planes[i + 1].obj.visible = true;
             }
+            // Slots beyond a lowered count are hidden again.
+            for (int i = planeCount + 1; i <= planes.Count; i++)
+                planes[i].obj.visible = false;
         }
         void adjustTankPlaceSimple(object data = null)
         {

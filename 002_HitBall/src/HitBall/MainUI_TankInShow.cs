@@ -181,6 +181,7 @@ namespace HitBall
 					go.transform.localPosition = new Vector3(0, 0, 200);
 					go.transform.localScale = Vector3.one * 100;
 					go.transform.localRotation = Quaternion.identity;
+					robot.displayObject.Dispose();
 					robot.SetNativeObject(new GoWrapper(go));
 				});
 				return;

@@ -29,7 +29,6 @@ namespace HitBall
         void countDown()
         {
             ++count;
-            // Count is never reset, so a later ShowTip hides the tip again on the first tick.
             if (count >= SECONDS_HIDE)
             {
                 HideTip();
@@ -49,6 +48,7 @@ namespace HitBall
             isShowing = shouldShow;
             if (shouldShow)
             {
+                count = 0;
                 doOnce(1, countDown);
 
             }

@@ -384,12 +384,13 @@ namespace HitBall
         /// </summary>
         public static void CheckForInit(Callback<bool> callback = null)
         {
-            // Zero cash is taken to mean a new player, so after a full withdrawal down to 0 the
-            // initial bonus would be granted again.
-            if (isEnabled && PlayerCashPoint.inst.cash == 0)
+            // Zero cash on a save that never had the initial bonus means a new player; a full
+            // withdrawal down to 0 does not grant it again.
+            if (isEnabled && PlayerCashPoint.inst.cash == 0 && !GameData.GetBool("cashpoint_gotInitCash", false))
             {
                 // 你的第一份现金已经到账，快去兑换吧~！
                 HongbaoInitWin.Show(callback);
+                GameData.SetBool("cashpoint_gotInitCash", true);
                 PlayerCashPoint.inst.cash = INIT_CASH;
                 PlayerCashPoint.inst.saveData();
                 return;
@@ -553,6 +554,9 @@ namespace HitBall
             temp = this._cash;
             float total = this.cashOfEndlessMode.gotTotal + this.cashOfEndlessModeResult.gotTotal
                 + this.cashOfNormalMode.gotTotal + this.cashOfUnlockTank.gotTotal;
+            // With nothing from the four sources, they stay 0 and tank receives all that is left.
+            if (total <= 0)
+                total = 1;
             // The per-source totals are scaled to the remaining cash, floored to fen; tank
             // receives the rest so the four sum to the remaining cash exactly.
             this.cashOfEndlessMode.gotTotal = CashYuan(CashFen(this.cashOfEndlessMode.gotTotal/total*temp));
@@ -560,8 +564,9 @@ namespace HitBall
             this.cashOfNormalMode.gotTotal = CashYuan(CashFen(this.cashOfNormalMode.gotTotal/total*temp));
             this.cashOfUnlockTank.gotTotal = temp - (this.cashOfEndlessMode.gotTotal+this.cashOfEndlessModeResult.gotTotal+this.cashOfNormalMode.gotTotal);
             this._cash = temp;
+            saveData();
 
-            // Resetting maxBalance returns the caps to their constant defaults and saves.
+            // Resetting maxBalance returns the caps to their constant defaults.
             this.maxBalance = 0;
         }
 

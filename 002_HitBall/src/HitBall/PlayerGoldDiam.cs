@@ -133,9 +133,8 @@ namespace HitBall
 				load.url = objFly.url;
 
 				int angleRandom = UnityEngine.Random.Range(angleRadiusMax / 3, angleRadiusMax);
-				int numX = UnityEngine.Random.Range(-angleRadiusMax, angleRadiusMax);
-				// Puts the burst point on a circle of radius angleRandom; numX can exceed it, so
-				// the square root gets a negative and may yield NaN.
+				int numX = UnityEngine.Random.Range(-angleRandom, angleRandom);
+				// Puts the burst point on a circle of radius angleRandom.
 				int numY = UnityEngine.Mathf.CeilToInt(UnityEngine.Mathf.Sqrt(angleRandom * angleRandom - numX * numX));
 				// Flips every other coin below the start so the burst spreads both ways.
 				if (i % 4 == 1 || i % 4 == 3)
@@ -165,6 +164,7 @@ namespace HitBall
 
 						GLoader loader2 = tw2.target as GLoader;
 						loader2.visible = false;
+						loader2.Dispose();
 
 						GameCtrl.PlayShortSound("Sound_flyGoldOrDiamond");
 					}));

@@ -12,6 +12,8 @@ namespace HitBall
         public bool signedToday;
         public int signedDayCount;
 
+        private string readDay;
+
         private static PlayerSignIn _inst;
         private PlayerSignIn()
         {
@@ -23,6 +25,9 @@ namespace HitBall
             {
                 if (_inst == null)
                     _inst = new PlayerSignIn();
+                // A new day since the last read: signedToday and the cycle are worked out again.
+                else if (_inst.readDay != DateTime.Today.ToShortDateString())
+                    _inst.readData();
                 return _inst;
             }
         }
@@ -52,6 +57,7 @@ namespace HitBall
         {
             signedDayCount = PlayerPrefs.GetInt("signedDayCount", 0);
             string dtStr = DateTime.Today.ToShortDateString();
+            readDay = dtStr;
 
             // Compared as short date strings in the current culture's format.
             signedToday = PlayerPrefs.GetString("signedLastDay", "") == dtStr;

@@ -103,7 +103,7 @@ namespace HitBall
                 if(s != null)
                 {
                     reward      = s.reward;
-                    rewardBuyAd = s.freeMultiple_video;
+                    rewardBuyAd = s.reward * s.freeMultiple_video;
                 }
             }
         }

@@ -27,6 +27,8 @@ namespace HitBall{
             // sequence.
             if(GameCtrl.isTestEnabled){
                 SetEnable();
+            }else{
+                enableSwipToTest();
             }
         }
 
