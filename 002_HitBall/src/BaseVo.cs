@@ -24,13 +24,13 @@ public class BaseVo
             _callbackGroup.CallBack = listener;
 
             callbackList.Add(_callbackGroup);
-            EventManager.GetInstance.AddEventListener(eventName, listener);
         }
         else
         {
             _callbackGroup.CallBack += listener;
-            EventManager.GetInstance.AddEventListener(eventName, listener);
         }
+        // Every listener reaches the hub, the first for a name and any later one.
+        EventManager.GetInstance.AddEventListener(eventName, listener);
     }
 
     /// <summary>
