@@ -45,14 +45,14 @@ public class BaseWindow : BaseSprite
         createUI(packgeName, uiName, callback, isModal, showOpenAnimation, showCloseAnimation, callbackOpenAnimShowed, callbackCloseAnimShowed, true, true);
     }
 
-    public void createUI(string packgeName, string uiName, Callback callback, bool isModal = true, bool showOpenAnimation = true, bool showCloseAnimation = true, Callback callbackOpenAnimShowed = null, Callback callbackCloseAnimShowed = null, bool isTop = false, bool isTopTop = false, bool closeByBg = false, Callback onOpenEnd = null)
+    public void createUI(string packgeName, string uiName, Callback callback, bool isModal = true, bool showOpenAnimation = true, bool showCloseAnimation = true, Callback callbackOpenAnimShowed = null, Callback callbackCloseAnimShowed = null, bool isTop = false, bool isTopTop = false, bool closeByBg = false)
     {
         this.closeByBg = closeByBg;
         this.callbackUICreated = callback;
         this.isModal = isModal;
         this.showOpenAnimation = showOpenAnimation;
         this.showCloseAnimation = showCloseAnimation;
-        this.callbackOpenAnimShowed = onOpenEnd ?? callbackOpenAnimShowed;
+        this.callbackOpenAnimShowed = callbackOpenAnimShowed;
         this.callbackCloseAnimShowed = callbackCloseAnimShowed;
         // Layer choice: TopTop wins over Top, and the default is Window.
         createUIAsync(packgeName, uiName, new Callback(onWinUICreated), false, isTopTop ? "TopTop" : (isTop ? "Top" : "Window"));

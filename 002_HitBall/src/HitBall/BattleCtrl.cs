@@ -12,7 +12,6 @@ namespace HitBall
 	{
 		// 常量定义：游戏模式（普通模式/无限模式/挑战模式）、复活消耗子弹数
 		public const int AMMO_COUNT_FUHUO = 5, MODE_NORMAL = 0, MODE_ENDLESS = 1, MODE_TIAOZHAN = 2;
-		public static class Mode { public const int LAYER = MODE_NORMAL, ENDLESS = MODE_ENDLESS; }
 
 		// 核心参数（Inspector可配置）：重力、瞄准射线、目标位置集、子弹速度、各类特效参数
 		public float gravity = 2f;

@@ -11,7 +11,7 @@ namespace HitBall
         public BattleResultFailWin()
         {
             // The native ad is shown only after the open animation ends.
-            createUI("HitBall", "BattleResultFailWinUI", onUIComlete, showOpenAnimation: true, showCloseAnimation: true, closeByBg: true, onOpenEnd: showYuanshengAd);
+            createUI("HitBall", "BattleResultFailWinUI", onUIComlete, showOpenAnimation: true, showCloseAnimation: true, closeByBg: true, callbackOpenAnimShowed: showYuanshengAd);
         }
 
         public void onUIComlete()

@@ -62,7 +62,7 @@ namespace HitBall
             }
             // Endless state is reset before leaving, since goBattleScene closes the menu.
             PlayerModeEndless.inst.DoModeStart();
-            goBattleScene(sceneId, BattleCtrl.Mode.ENDLESS);
+            goBattleScene(sceneId, BattleCtrl.MODE_ENDLESS);
         }
         
         public void onClickStart()
@@ -80,7 +80,7 @@ namespace HitBall
                     if (list.Count > 0)
                         sceneId = list[UnityEngine.Random.Range(0, list.Count)];
                 }
-                goBattleScene(sceneId, BattleCtrl.Mode.LAYER);
+                goBattleScene(sceneId, BattleCtrl.MODE_NORMAL);
             });
         }
         public void goBattleScene(int sceneId, int battleMode)

@@ -81,8 +81,8 @@ namespace HitBall {
 			}
 			// During the merge guide only merge is allowed and during the sell guide only sell;
 			// outside guides the order merge, move, sell decides which action wins.
-			bool isGuideMerge = MainUI_Guide.guideNow == PlayerGuide.TYPE.TANK_MERGE;
-			bool isGuideSell = MainUI_Guide.guideNow == PlayerGuide.TYPE.TANK_SELL;
+			bool isGuideMerge = MainUI_Guide.guideNow == PlayerGuide.GUIDE_MAIN_MERGE_TANKS;
+			bool isGuideSell = MainUI_Guide.guideNow == PlayerGuide.GUIDE_MAIN_SELL_TANK;
 			bool canMerge = !isGuideSell;
 			bool canMove = !isGuideMerge && !isGuideSell;
 			bool canSell = !isGuideMerge;
@@ -147,7 +147,7 @@ namespace HitBall {
 				// unlockTankId is read before MoveTank; if the merge raised it, this step leaves
 				// the sell guide for the higher unlock to handle.
 				if (unlockTankId >= PlayerData.me.unlockTankId) {
-					PlayerGuide.CheckNextGuide(PlayerGuide.TYPE.TANK_SELL);
+					PlayerGuide.CheckNextGuide(PlayerGuide.GUIDE_MAIN_SELL_TANK);
 				}
 			});
 			return true;

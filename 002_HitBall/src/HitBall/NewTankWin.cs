@@ -111,7 +111,7 @@ namespace HitBall
 
 			adYuans?.CloseAD();
 
-			PlayerGuide.CheckNextGuide(PlayerGuide.Type.UNLOCK_TANK);
+			PlayerGuide.CheckNextGuide(PlayerGuide.GUIDE_MAIN_SELL_TANK);
 		}
 
 		void flyDiamond()

@@ -7,8 +7,6 @@ namespace HitBall
 /// </summary>
 public class PlayerGuide
 {
-    public static class TYPE { public const int TANK_MERGE = GUIDE_MAIN_MERGE_TANKS, TANK_SELL = GUIDE_MAIN_SELL_TANK; }
-    public static class Type { public const int UNLOCK_TANK = GUIDE_MAIN_SELL_TANK; }
 
     public const int GUIDE_NONE =                       0;
 
