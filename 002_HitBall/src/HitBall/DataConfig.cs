@@ -362,9 +362,9 @@ namespace HitBall
 		public static Dictionary<int, DOLvCheng> lvChengs = new Dictionary<int, DOLvCheng>();
 		public static DOLvCheng GetLvCheng(int id)
 		{
-			DOLvCheng chapter = null;
-			lvChengs.TryGetValue(id, out chapter);
-			return chapter;
+			DOLvCheng lvCheng = null;
+			lvChengs.TryGetValue(id, out lvCheng);
+			return lvCheng;
 		}
 		public static void LoadLvChengs()
 		{
@@ -419,9 +419,9 @@ namespace HitBall
 	public static Dictionary<int, DOChapterConfig> chapterConfigs = new Dictionary<int, DOChapterConfig>();
 	public static DOChapterConfig GetChapterConfig(int id)
 	{
-		DOChapterConfig chapter = null;
-		chapterConfigs.TryGetValue(id, out chapter);
-		return chapter;
+		DOChapterConfig chapterConfig = null;
+		chapterConfigs.TryGetValue(id, out chapterConfig);
+		return chapterConfig;
 	}
 	/// <summary>
 	/// Reloads chapter configs at once, so the tables must already be parsed. Calling this before
@@ -456,16 +456,16 @@ namespace HitBall
 	/// </summary>
 	public static List<int> GetFixedChapterIds(int id)
 	{
-		List<int> chapter = new List<int>();
+		List<int> chapterIds = new List<int>();
 		DOChapterConfig chapterConfig = GetChapterConfig(id);
 		if (chapterConfig != null) {
-			chapter.Add(chapterConfig.chapterId1);
-			chapter.Add(chapterConfig.chapterId2);
-			chapter.Add(chapterConfig.chapterId3);
-			chapter.Add(chapterConfig.chapterId4);
-			chapter.Add(chapterConfig.chapterId5);
+			chapterIds.Add(chapterConfig.chapterId1);
+			chapterIds.Add(chapterConfig.chapterId2);
+			chapterIds.Add(chapterConfig.chapterId3);
+			chapterIds.Add(chapterConfig.chapterId4);
+			chapterIds.Add(chapterConfig.chapterId5);
 		}
-		return chapter;
+		return chapterIds;
 	}
 
 	/// <summary>
