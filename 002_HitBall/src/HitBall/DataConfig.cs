@@ -218,7 +218,7 @@ namespace HitBall
 			}
 		}
 
-		public static int TANK_ZENGYI_BUFF_COUNT
+		public static int TANK_SHOUYI_BUFF_COUNT
 		{
 			get { return tankShouYiBuffs.Count; }
 		}
@@ -229,7 +229,7 @@ namespace HitBall
 			tankShouYiBuffs.TryGetValue(id, out it);
 			return it;
 		}
-		public static void LoadTankZengYiBuffs()
+		public static void LoadTankShouYiBuffs()
 		{
 			tankShouYiBuffs.Clear();
 			// Items of type 1 become income buffs, with value used as the rate. The rate is
@@ -675,7 +675,7 @@ namespace HitBall
 		LoadPlayerLevels();
 		LoadAirDrops();
 		LoadTanks();
-		LoadTankZengYiBuffs();
+		LoadTankShouYiBuffs();
 		LoadTankPriceBuffs();
 		LoadTimeItems();
 		LoadRandomTanks();
