@@ -176,23 +176,23 @@ namespace HitBall
 
 		public static int RANDOM_TANK_CFG_COUNT
 		{
-			get { return randomRanks.Count; }
+			get { return randomTanks.Count; }
 		}
 		public static int RANDOM_TANK_TIME_MIN = 25;
 		public static int RANDOM_TANK_TIME_MAX = 30;
-		public static Dictionary<int, DORandomTank> randomRanks = new Dictionary<int, DORandomTank>();
+		public static Dictionary<int, DORandomTank> randomTanks = new Dictionary<int, DORandomTank>();
 		public static DORandomTank GetRandomTank(int id) 
 		{
 			DORandomTank it = null;
-			randomRanks.TryGetValue(id, out it);
+			randomTanks.TryGetValue(id, out it);
 			return it;
 		}
 		public static void LoadRandomTanks()
 		{
-			randomRanks.Clear();
+			randomTanks.Clear();
 			foreach (DORandomTank v in tables.random_tank) {
 				// Keyed by unlock_tankNum, so lookups pass a tank count, not a row id.
-				randomRanks.Add(v.unlock_tankNum, v);
+				randomTanks.Add(v.unlock_tankNum, v);
 			}
 		}
 
