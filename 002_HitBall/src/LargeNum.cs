@@ -416,10 +416,10 @@ public class LargeNum
         }
         if (index > 0)
         {
-            var index2 = index - 1;
-            if (nums[index2] >= 5)
+            var lowerIndex = index - 1;
+            if (nums[lowerIndex] >= 5)
             {
-                return string.Format("{0:#.##}{1}", nums[index] + nums[index2] / 1000f, units[index]);
+                return string.Format("{0:#.##}{1}", nums[index] + nums[lowerIndex] / 1000f, units[index]);
             }
         }
         return string.Format("{0}{1}", nums[index], units[index]);
