@@ -9,7 +9,7 @@ public class LayerManager
     public const string Guide = "Guide";
     public const string TopTop = "TopTop";
 
-    private string[] arr = new string[] { Sprite, Window, Top, Guide, TopTop };
+    private string[] layerNames = new string[] { Sprite, Window, Top, Guide, TopTop };
 
     public LayerManager()
     {
@@ -35,12 +35,12 @@ public class LayerManager
     {
         // Layers are added to GRoot in array order, so later names draw above earlier ones and
         // TopTop is topmost.
-        for (int i = 0; i < arr.Length; i++)
+        for (int i = 0; i < layerNames.Length; i++)
         {
             GComponent com = new GComponent();
-            com.displayObject.gameObject.name = arr[i];
-            com.displayObject.name = arr[i];
-            com.name = arr[i];
+            com.displayObject.gameObject.name = layerNames[i];
+            com.displayObject.name = layerNames[i];
+            com.name = layerNames[i];
             GRoot.inst.AddChild(com);
         }
     }
