@@ -3,7 +3,7 @@ using UnityEngine;
 public class AirDropFly : MonoBehaviour
 {
     float angleRange = 20f;
-    float radianSpeed = 0.5f;
+    float secondsPerRadian = 0.5f;
 
     Vector3 baseAngles;
     float timePassed;
@@ -18,6 +18,6 @@ public class AirDropFly : MonoBehaviour
         // Swings ±20 degrees in Y around the start rotation. One full swing takes 2π × 0.5 ≈ 3.14
         // seconds.
         transform.localRotation = Quaternion.Euler(baseAngles
-            + new Vector3(0, angleRange * Mathf.Sin(timePassed / radianSpeed), 0));
+            + new Vector3(0, angleRange * Mathf.Sin(timePassed / secondsPerRadian), 0));
     }
 }
