@@ -67,9 +67,9 @@ public class BaseComponent : BaseVo
     /// <param name="c"></param>
     public void RemoveComp(BaseComponent c)
     {
-        foreach (BaseComponent obj in comps)
+        foreach (BaseComponent child in comps)
         {
-            if (obj == c)
+            if (child == c)
             {
                 // Breaking right after Remove avoids changing the list while foreach is still
                 // enumerating it.
