@@ -101,11 +101,11 @@ namespace HitBall
         private void readData()
         {
             timesGot = PlayerPrefs.GetInt("freeDiamond_timesGot", 0);
-            DateTime date1 = DateTime.Now;
+            DateTime timeNow = DateTime.Now;
             // On parse failure resetTime becomes now, so an exhausted counter unlocks at once.
             if (!DateTime.TryParse(PlayerPrefs.GetString("freeDiamond_resetTime", ""), out resetTime))
             {
-                resetTime = date1;
+                resetTime = timeNow;
             }
             checkUnlock();
         }

@@ -112,10 +112,10 @@ namespace HitBall
         private void readData()
         {
             this.timesGot = PlayerPrefs.GetInt("freeGold_timesGot", 0);
-            DateTime date1 = DateTime.Now;
+            DateTime timeNow = DateTime.Now;
             if (!DateTime.TryParse(PlayerPrefs.GetString("freeGold_resetTime", ""), out resetTime))
             {
-                resetTime = date1;
+                resetTime = timeNow;
             }
             checkUnlock();
         }

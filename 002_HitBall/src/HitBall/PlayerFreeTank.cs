@@ -56,10 +56,10 @@ namespace HitBall
 
         private void readData()
         {
-            DateTime date1 = DateTime.Now;
+            DateTime timeNow = DateTime.Now;
             if (!DateTime.TryParse(PlayerPrefs.GetString("freeTank_resetTime", ""), out resetTime))
             {
-                resetTime = date1;
+                resetTime = timeNow;
             }
         }
     }
