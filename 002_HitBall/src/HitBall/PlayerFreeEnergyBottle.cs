@@ -8,7 +8,7 @@ namespace HitBall
         public const int NUM_EACH_TIME = 2;// 一次送几瓶
         public const int TIMES_EVERY_DAY = 3;
 
-        private int timesLeftToday = 3;
+        private int timesLeftToday = TIMES_EVERY_DAY;
         private DateTime theGetDate = DateTime.Today;
 
         private static PlayerFreeEnergyBottle _inst;
@@ -69,7 +69,7 @@ namespace HitBall
 
         private void readData()
         {
-            this.timesLeftToday = PlayerPrefs.GetInt("freeEnergyBottle_timesLeftToday", 3);
+            this.timesLeftToday = PlayerPrefs.GetInt("freeEnergyBottle_timesLeftToday", TIMES_EVERY_DAY);
             if (!DateTime.TryParse(PlayerPrefs.GetString("freeEnergyBottle_getDate", ""), out theGetDate))
             {
                 theGetDate = DateTime.Today;
