@@ -32,9 +32,9 @@ namespace HitBall
             // 初始化 获取用户等级
             SetAmount(USER_LEVEL, PlayerData.me.level);
             // 由于任务配解锁炮弹与解锁jeep是同一个任务，根据玩家数据初始化
-            SetAmount(AMMO_TANDEM, PlayerPaoDan.inst.GetInfo(5).isLocked ? 0 : 1);
+            SetAmount(AMMO_TANDEM, PlayerPaoDan.inst.GetInfo(PlayerPaoDan.ID_TANDEM).isLocked ? 0 : 1);
             SetAmount(TANK_LEVEL, PlayerData.me.unlockTankId);
-            SetAmount(LVCHENG_COASTAL_ISLAND, PlayerLvCheng.inst.GetInfo(5).isLocked ? 0 : 1);
+            SetAmount(LVCHENG_COASTAL_ISLAND, PlayerLvCheng.inst.GetInfo(PlayerLvCheng.ID_COASTAL_ISLAND).isLocked ? 0 : 1);
         }
 
         /// <summary>
@@ -234,11 +234,11 @@ namespace HitBall
             }
             else if (key == AMMO_TANDEM)
             {
-                doing.SetAmount(AMMO_TANDEM, PlayerPaoDan.inst.GetInfo(5).isLocked ? 0 : 1);
+                doing.SetAmount(AMMO_TANDEM, PlayerPaoDan.inst.GetInfo(PlayerPaoDan.ID_TANDEM).isLocked ? 0 : 1);
             }
             else if (key == LVCHENG_COASTAL_ISLAND)
             {
-                doing.SetAmount(LVCHENG_COASTAL_ISLAND, PlayerLvCheng.inst.GetInfo(5).isLocked ? 0 : 1);
+                doing.SetAmount(LVCHENG_COASTAL_ISLAND, PlayerLvCheng.inst.GetInfo(PlayerLvCheng.ID_COASTAL_ISLAND).isLocked ? 0 : 1);
             }
             else
             {
