@@ -93,9 +93,9 @@ namespace HitBall
             {
                 int oldLevel = _level;
                 _level = value;
-                if (_level < 1 || _level > DataConfig.LEVEL_COUNT)
+                if (_level < DataConfig.LEVEL_MIN || _level > DataConfig.LEVEL_COUNT)
                 {
-                    _level = 1;
+                    _level = DataConfig.LEVEL_MIN;
                 }
                 DOPlayerLevel levelCfg = DataConfig.GetLevel(_level);
                 planeCount = levelCfg.max_plane;
@@ -245,8 +245,8 @@ namespace HitBall
         // 计算离线添加金币
         public ulong CalcTimeItemGold(int itemId)
         {
-            DOItem dOItem = DataConfig.GetTimeItem(itemId);
-            if (dOItem == null)
+            DOItem timeItem = DataConfig.GetTimeItem(itemId);
+            if (timeItem == null)
             {
                 return 0;
             }
@@ -260,7 +260,7 @@ namespace HitBall
             {
                 value = value + tank.tank.output_gold_second;
             }
-            return (ulong)(((float)value) * dOItem.value * 3600f);
+            return (ulong)(((float)value) * timeItem.value * 3600f);
         }
 
         // 收益+抢劫 buff
