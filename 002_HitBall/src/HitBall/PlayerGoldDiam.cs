@@ -114,16 +114,16 @@ namespace HitBall
 			Vector2 endScale = new Vector2(objFlyTo.width * objFlyTo.scaleX / objFly.width, objFlyTo.height * objFlyTo.scaleY / objFly.height);
 			Vector2 endPos = objFly.parent.GlobalToLocal(objFlyTo.parent.LocalToGlobal(objFlyTo.xy));
 
-			int num = 30;
-			int angleRadiusMax = 200;
+			int coinCount = 30;
+			int burstRadiusMax = 200;
 			float durationSpark = 0.35f;
 			float durationFly = 0.65f;
 
 			float distance = Vector2.Distance(objFly.xy, endPos);
 			// Longest possible path, used to scale each coin's flight time.
-			float distanceMax = distance + angleRadiusMax;
+			float distanceMax = distance + burstRadiusMax;
 
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < coinCount; i++)
 			{
 				GLoader load = new GLoader();
 				objFly.parent.AddChild(load);
@@ -132,17 +132,17 @@ namespace HitBall
 				load.scale = objFly.scale;
 				load.url = objFly.url;
 
-				int angleRandom = UnityEngine.Random.Range(angleRadiusMax / 3, angleRadiusMax);
-				int numX = UnityEngine.Random.Range(-angleRandom, angleRandom);
-				// Puts the burst point on a circle of radius angleRandom.
-				int numY = UnityEngine.Mathf.CeilToInt(UnityEngine.Mathf.Sqrt(angleRandom * angleRandom - numX * numX));
+				int burstRadius = UnityEngine.Random.Range(burstRadiusMax / 3, burstRadiusMax);
+				int offsetX = UnityEngine.Random.Range(-burstRadius, burstRadius);
+				// Puts the burst point on a circle of radius burstRadius.
+				int offsetY = UnityEngine.Mathf.CeilToInt(UnityEngine.Mathf.Sqrt(burstRadius * burstRadius - offsetX * offsetX));
 				// Flips every other coin below the start so the burst spreads both ways.
 				if (i % 4 == 1 || i % 4 == 3)
 				{
-					numY = -numY;
+					offsetY = -offsetY;
 				}
 
-				Vector2 movingRange = new Vector2(numX, numY);
+				Vector2 movingRange = new Vector2(offsetX, offsetY);
 
 				tweeners.Add(load.TweenMove(load.xy + movingRange, durationSpark).SetEase(EaseType.QuadOut)
 					.OnComplete(delegate (GTweener tw)
@@ -178,8 +178,8 @@ namespace HitBall
 
 		void fly_v0(GLoader objFly, GObject objFlyTo, Callback callback = null)
 		{
-			int num = 10;
-			for (int i = 0; i < num; i++)
+			int coinCount = 10;
+			for (int i = 0; i < coinCount; i++)
 			{
 				const float flyDuration = 0.3f;
 
@@ -197,7 +197,7 @@ namespace HitBall
 				float delayed = 0.1f * (i + 1);
 
 
-				if (i + 1 == num)
+				if (i + 1 == coinCount)
 				{
 					doOnce(delayed, o =>
 					{
