@@ -164,12 +164,12 @@ public class PlayerGuide
         return GUIDE_NONE;
     }
 
-    public bool isGuideDone(int i)
+    public bool isGuideDone(int guideId)
     {
         // An id with no entry counts as done, so unknown ids never block or trigger a guide.
-        if (guides.ContainsKey(i) == false)        // 如果不包含，则认为通过。
+        if (guides.ContainsKey(guideId) == false)        // 如果不包含，则认为通过。
             return true;
-        return guides[i];
+        return guides[guideId];
     }
 
     private void saveData()
