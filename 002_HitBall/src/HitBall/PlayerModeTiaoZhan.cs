@@ -132,9 +132,9 @@ public class PlayerModeTiaoZhan
             resetTime = DateTime.Now;
         }
 
-        TimeSpan deflate;
+        TimeSpan timeUntilReset;
         // Applies the new-day and no-plays rules to the loaded values right away.
-        GetTimesInfo(out deflate);
+        GetTimesInfo(out timeUntilReset);
     }
 }
 }// end of namespace
