@@ -90,7 +90,7 @@ namespace HitBall
                 chancesUsed++;
             }
             SuperLuckyItem itemCurr = items[item.type];
-            float amount = itemCurr.amount;
+            float oldAmount = itemCurr.amount;
             itemCurr.amount += item.amount;
             if (itemCurr.amount > MAX_CHARDS)
             {
@@ -98,7 +98,7 @@ namespace HitBall
             }
             saveData();
             //判断是否发生提现信息数据变化
-            if (itemCurr.amount != amount)
+            if (itemCurr.amount != oldAmount)
             {
                 HongbaoData.SendAmountToServer();
             }
