@@ -408,11 +408,11 @@ namespace HitBall
         /// </summary>
         public bool CanGetTankHongbao(int tankId)
         {
-            if (tankId < 2)
+            if (tankId < TANK_ID_START_TO_GET_CASH)
             {
                 return false;
             }
-            if (tankId == 2)
+            if (tankId == TANK_ID_START_TO_GET_CASH)
             {
                 return true;
             }
