@@ -44,7 +44,7 @@ namespace HitBall
         public void onClickTZ()
         {
 
-            FuncUtils.CheckIsOpenByUserLevel(5,()=>{
+            FuncUtils.CheckIsOpenByUserLevel(PlayerModeTiaoZhan.NEED_USER_LEVEL,()=>{
                 new TiaoZhanWin();
             });
         }
@@ -100,7 +100,7 @@ namespace HitBall
             if (recoverTime.TotalSeconds > 0)
                 btnTZ.title = string.Format("{0}:{1:00}:{2:00}", recoverTime.Hours, recoverTime.Minutes, recoverTime.Seconds);
             else
-                btnTZ.title = string.Format(GameStrings.Get("fmtTitleBtnTiaoZhan"), times, 2);
+                btnTZ.title = string.Format(GameStrings.Get("fmtTitleBtnTiaoZhan"), times, PlayerModeTiaoZhan.TIMES_MAX_PER_DAY);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace HitBall
         public MainUI_BtnStartGameCashPoint(GObject obj) : base(obj)
         {
             int timeLeft = PlayerModeEndless.inst.GetTimesLeftToday();
-            btnEndless.title = string.Format(GameStrings.Get("fmtTitleBtnEndlessCashPoint"), timeLeft, 6);
+            btnEndless.title = string.Format(GameStrings.Get("fmtTitleBtnEndlessCashPoint"), timeLeft, PlayerModeEndless.TIMES_MAX_PER_DAY);
             // The ad is only made when no runs are left; onClickEndless relies on ad being null to
             // start directly.
             btnEndless.enabled = timeLeft > 0;

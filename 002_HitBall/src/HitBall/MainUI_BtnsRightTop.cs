@@ -19,7 +19,7 @@ namespace HitBall
             AddComp(new MainUI_BtnCashPoint(GetChild("CashPoint")));
             AddComp(new MainUI_HwBtnHongbaoTask(GetChild("btnHwHongbaoTask")));
             AddComp(new MainUI_HwBtnHongbaoBalance(GetChild("btnHwHongbaoBalance")));
-            btnChoujiang = this.AddComp(new ButtonNeedUserLevel(GetChild("btnChoujiang"), onClickChoujiang,5));
+            btnChoujiang = this.AddComp(new ButtonNeedUserLevel(GetChild("btnChoujiang"), onClickChoujiang,PlayerChouJiang.NEED_LEVEL));
             btnLab = this.AddComp(new ButtonNeedUserLevel(GetChild("btnLab"), onClickLab, PlayerLab.NEED_LEVEL));
 
             showButtonsOnLevelUp();
