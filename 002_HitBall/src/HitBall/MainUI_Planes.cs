@@ -52,12 +52,12 @@ namespace HitBall {
 		}
 
 		public SortedSet<int> GetTankIds() {
-			SortedSet<int> sortedSet = new SortedSet<int>();
+			SortedSet<int> tankIds = new SortedSet<int>();
 			foreach (MainUI_PlanesTank tank in tanks.Values) {
 				if (tank.playerTank == null) continue;
-				sortedSet.Add(tank.playerTank.tankId);
+				tankIds.Add(tank.playerTank.tankId);
 			}
-			return sortedSet;
+			return tankIds;
 		}
 
 		private void doEventTankUpdated(object _data = null) {
@@ -76,8 +76,8 @@ namespace HitBall {
 		private void onTankDragEnd(MainUI_PlanesTank tank) {
 			isDragingTank = false;
 			sell.SetTankOver(false);
-			foreach (MainUI_PlanesTank mainUI_PlanesTank in tanks.Values) {
-				mainUI_PlanesTank.planeBorder.visible = false;
+			foreach (MainUI_PlanesTank planesTank in tanks.Values) {
+				planesTank.planeBorder.visible = false;
 			}
 			// During the merge guide only merge is allowed and during the sell guide only sell;
 			// outside guides the order merge, move, sell decides which action wins.
@@ -217,8 +217,8 @@ namespace HitBall {
 			}
 			new SellTankWin(tank.planeId, delegate(bool isSell) {
 				if (isSell) {
-					LargeNum largeNum = PlayerData.me.SellTank(tank.planeId, true);
-					sellEffect.PlayAnim(largeNum, null);
+					LargeNum sellGold = PlayerData.me.SellTank(tank.planeId, true);
+					sellEffect.PlayAnim(sellGold, null);
 				} else {
 					setTankToFront(tank);
 					tank.ResetPosition(true);
@@ -435,8 +435,7 @@ namespace HitBall {
 		}
 
 		public MainUI_PlanesTank GetTankForGuideMerge() {
-			MainUI_PlanesTank tank = tanks[1];
-			return tank;
+			return tanks[1];
 		}
 
 		public MainUI_PlanesTank GetTankForGuideSell() {
@@ -820,8 +819,8 @@ namespace HitBall {
 		private void killAllTweeners() {
 			// Tweens still running at dispose are killed so their callbacks do not touch disposed
 			// objects.
-			foreach (GTweener gTweener in tweeners) {
-				gTweener.Kill();
+			foreach (GTweener tweener in tweeners) {
+				tweener.Kill();
 			}
 			tweeners.Clear();
 		}
