@@ -333,15 +333,14 @@ namespace HitBall {
 				lastCarsNum = colNum;
 			}
 
-			for (int num = 0; num < count; num++) {
-				int rowIndex = num % colNum;
-				// rowIndex walks columns and colIndex walks rows despite their names: with 3
-				// columns, slot index 4 lands at column 1 of row 1.
-				int colIndex = num / colNum;
+			for (int i = 0; i < count; i++) {
+				int colIndex = i % colNum;
+				// With 3 columns, slot index 4 lands at column 1 of row 1.
+				int rowIndex = i / colNum;
 				// Only the bottom row uses lastX, so a partly filled last row is centred on its
 				// own width instead of starting at the left edge of the grid.
-				float itemStartX = (colIndex + 1 >= rowNum) ? lastX : startX;
-				tanks[num + 1].obj.SetXY(boxWidthAll * rowIndex + itemStartX, boxLengthAll * colIndex + startY);
+				float itemStartX = (rowIndex + 1 >= rowNum) ? lastX : startX;
+				tanks[i + 1].obj.SetXY(boxWidthAll * colIndex + itemStartX, boxLengthAll * rowIndex + startY);
 			}
 		}
 
