@@ -40,15 +40,15 @@ namespace HitBall
                 return;
             }
           
-            string _enable = getCash();
+            string cashSwitch = getCashSwitch();
             if (!gotSwitch)
                 return;
 
 
-            int _enabl0 = 0;
+            int switchValue = 0;
             // The switch counts as on only when it parses to a positive integer; null or
             // non-numeric text leaves cash disabled.
-            if (int.TryParse(_enable, out _enabl0) && _enabl0 > 0)//需要显示现金
+            if (int.TryParse(cashSwitch, out switchValue) && switchValue > 0)//需要显示现金
             {
                 PlayerCashPoint.isEnabled = true;
                 MainUI.inst.ResetCashPointEnable();
@@ -92,7 +92,7 @@ namespace HitBall
         /// 获取 是否打开 开现金红包 总开关
         /// </summary>
         /// <returns></returns>
-        string getCash()
+        string getCashSwitch()
         {
 
             // Test builds force the switch on with "1".
@@ -102,13 +102,13 @@ namespace HitBall
                 return "1";
             }
 
-            string _enable = PlatformUtils.GetRedPacketSwitch();
-            UnityEngine.Debug.Log("GetRedPacketSwitch return " + _enable);
+            string cashSwitch = PlatformUtils.GetRedPacketSwitch();
+            UnityEngine.Debug.Log("GetRedPacketSwitch return " + cashSwitch);
 
             
 
             gotSwitch = true;
-            return _enable;
+            return cashSwitch;
         }
 
     }
