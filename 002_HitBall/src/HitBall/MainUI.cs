@@ -65,7 +65,7 @@ namespace HitBall {
 			AddComp(new MainUI__BtnLJSSJ(GetChild("btnLJSSJ")));
 			AddComp(new MainUI__Hongbao(view));
 
-			AddEventListener("PLAYER_UNLOCK_TANK", onUnloadTank);
+			AddEventListener("PLAYER_UNLOCK_TANK", onUnlockTank);
 			AddEventListener("PLAYER_LEVEL_UP", onLevelUp);
 			AddEventListener("GET_FOCUS", onAppGetFocus);
 			AddEventListener("LOSS_FOCUS", onAppLossFocus);
@@ -80,14 +80,14 @@ namespace HitBall {
 			
 			// The first login date is stored as text and compared by whole days; a milestone is
 			// counted once, and only on exactly day 3 or day 7.
-			string today_login = GameData.GetString("first_login_date", "");
+			string first_login_str = GameData.GetString("first_login_date", "");
 			DateTime today = DateTime.Today;
-			if (string.IsNullOrEmpty(today_login)) {
+			if (string.IsNullOrEmpty(first_login_str)) {
 				GameData.SetString("first_login_date", today.ToString());
 			}
 			else {
 				DateTime first_login;
-				if (DateTime.TryParse(today_login, out first_login)) {
+				if (DateTime.TryParse(first_login_str, out first_login)) {
 					long days = (long)(today - first_login).TotalDays;
 					if (days == 3) {
 						if (!GameData.GetBool("3rd_login")) {
@@ -134,7 +134,7 @@ namespace HitBall {
 		private void onClickHome() {
 		}
 
-		private void onUnloadTank(object o) {
+		private void onUnlockTank(object o) {
 			GameTJ.UnlockTank(PlayerData.me.unlockTankId);
 			new NewTankWin();
 			PlayerTask.AddAmount("unlockTankLevel", 1);
