@@ -14,11 +14,11 @@ namespace HitBall
 
         public MainUI_BtnStartGameCashPoint(GObject obj) : base(obj)
         {
-            int timeLeft = PlayerModeEndless.inst.GetTimesLeftToday();
-            btnEndless.title = string.Format(GameStrings.Get("fmtTitleBtnEndlessCashPoint"), timeLeft, PlayerModeEndless.TIMES_MAX_PER_DAY);
+            int timesLeft = PlayerModeEndless.inst.GetTimesLeftToday();
+            btnEndless.title = string.Format(GameStrings.Get("fmtTitleBtnEndlessCashPoint"), timesLeft, PlayerModeEndless.TIMES_MAX_PER_DAY);
             // The ad is only made when no runs are left; onClickEndless relies on ad being null to
             // start directly.
-            btnEndless.enabled = timeLeft > 0;
+            btnEndless.enabled = timesLeft > 0;
             if (!btnEndless.enabled)
             {
                 ad = this.AddComp(new AD_VideoButtion(null, "extra_mfzs", onAdPlayed, onAdReady));
