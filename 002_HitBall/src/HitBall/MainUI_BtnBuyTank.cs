@@ -51,7 +51,7 @@ namespace HitBall {
 				return;
 			}
 
-			tankId = getRandomTank(tankIdMin, tankIdMax);
+			tankId = getMostLikelyTank(tankIdMin, tankIdMax);
 			tankId = checkCanMerge(tankId, tankIdMin, tankIdMax);
 
 			doTank = DataConfig.GetTank(tankId);
@@ -67,7 +67,7 @@ namespace HitBall {
 			checkEnabled();
 		}
 
-		private int getRandomTank(int tankIdMin, int tankIdMax) {
+		private int getMostLikelyTank(int tankIdMin, int tankIdMax) {
 			if (tankIdMax > tankIdMin) {
 				//先得到最可能购买的
 				for (int i = tankIdMin; i < tankIdMax; ++i) {
