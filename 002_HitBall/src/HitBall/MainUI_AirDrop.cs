@@ -128,24 +128,24 @@ namespace HitBall {
 
 		private void loadUAV() {
 			GGraph uav = GetChild("UAV").asGraph;
-			var obj = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("hitball/AirDrop"));
-			obj.transform.localPosition = new Vector3(0, 0, 200);
-			obj.transform.localScale = Vector3.one * 160;
-			obj.transform.localRotation = Quaternion.identity;
-			obj.AddComponent<AirDropFly>();
+			var go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("hitball/AirDrop"));
+			go.transform.localPosition = new Vector3(0, 0, 200);
+			go.transform.localScale = Vector3.one * 160;
+			go.transform.localRotation = Quaternion.identity;
+			go.AddComponent<AirDropFly>();
 			uav.displayObject.Dispose();
-			uav.SetNativeObject(new GoWrapper(obj));
+			uav.SetNativeObject(new GoWrapper(go));
 		}
 		
 		private void loadUAV_2D() {
 			GGraph uav = GetChild("UAV").asGraph;
 			GameCtrl.inst.GetEffectPrefab("AirDrop2D", (GameObject prefab) => {
-				var obj = UnityEngine.Object.Instantiate(prefab);
-				obj.transform.localPosition = new Vector3(0, 10, 200);
-				obj.transform.localScale = Vector3.one * 30;
-				obj.transform.localRotation = Quaternion.identity;
+				var go = UnityEngine.Object.Instantiate(prefab);
+				go.transform.localPosition = new Vector3(0, 10, 200);
+				go.transform.localScale = Vector3.one * 30;
+				go.transform.localRotation = Quaternion.identity;
 				uav.displayObject.Dispose();
-				uav.SetNativeObject(new GoWrapper(obj));
+				uav.SetNativeObject(new GoWrapper(go));
 			});
 		}
 

@@ -18,15 +18,15 @@ namespace HitBall {
 
 		private void ShowEffect() {
 			GameCtrl.inst.GetEffectPrefab("Effect_shopButton",(GameObject prefab) => {
-				GameObject obj = GameObject.Instantiate(prefab);
-				obj.transform.localScale = Vector3.one * 100;
-				obj.transform.localPosition = Vector3.forward;
+				GameObject go = GameObject.Instantiate(prefab);
+				go.transform.localScale = Vector3.one * 100;
+				go.transform.localPosition = Vector3.forward;
 				GGraph effect = GetChild("effect").asGraph;
 				// The graph is hidden while its display object is replaced by the effect, then
 				// shown again.
 				effect.visible = false;
 				effect.displayObject.Dispose();
-				effect.SetNativeObject(new GoWrapper(obj));
+				effect.SetNativeObject(new GoWrapper(go));
 				effect.visible = true;
 			});
 		}

@@ -127,10 +127,10 @@ namespace HitBall
 
 		void showEffectGoldRain()
 		{
-			GObject obj = GetChild("plane");
+			GObject plane = GetChild("plane");
 			GGraph effectGoldRain = GetChild("effectGoldRain").asGraph;
-			effectGoldRain.xy = obj.xy;
-			effectGoldRain.size = obj.size;
+			effectGoldRain.xy = plane.xy;
+			effectGoldRain.size = plane.size;
 			effectGoldRain.SetPivot(0.5f, 0.5f);
 
 			GameCtrl.inst.GetEffectPrefab("Effect_goldenRain", prefab =>
