@@ -142,7 +142,7 @@ namespace HitBall
 
 			int itemId = randomItemId();
 			// Until guide 3 is done, a tank roll is turned into item 5.
-			if (itemId == 3 && !PlayerGuide.inst.isGuideDone(3))	// 新手引导：获得2级坦克,先转不到
+			if (itemId == 3 && !PlayerGuide.inst.isGuideDone(PlayerGuide.GUIDE_MAIN_MERGE_TANKS))	// 新手引导：获得2级坦克,先转不到
 				itemId = 5;
 
 			// Slot offset for the result: 10 full turns plus 60 degrees for each slot. For

@@ -70,7 +70,7 @@ namespace HitBall {
 			}
 			inst = this;
 
-			PlayerGuide.CheckNextGuide(16);
+			PlayerGuide.CheckNextGuide(PlayerGuide.GUIDE_MAIN_LAB_TASK);
 		}
 
 		private void onAdReady(bool isReady) {

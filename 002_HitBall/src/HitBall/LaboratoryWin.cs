@@ -31,7 +31,7 @@ namespace HitBall
 		public LaboratoryWin()
 		{
 			if (PlayerLab.inst.doingId > 0) {
-                PlayerGuide.inst.SetGuideDone(15);
+                PlayerGuide.inst.SetGuideDone(PlayerGuide.GUIDE_MAIN_LAB_ACTIVATE);
                 new LabTaskUI();
                 return;
             }
@@ -73,7 +73,7 @@ namespace HitBall
 			// inst is set only once the UI is built and cleared in doClose, so other code sees it
 			// only while the window is open.
 			inst = this;
-            PlayerGuide.CheckNextGuide(15);
+            PlayerGuide.CheckNextGuide(PlayerGuide.GUIDE_MAIN_LAB_ACTIVATE);
 
         }
         void doClose()

@@ -73,7 +73,7 @@ namespace HitBall {
 				adYuans.CloseAD();
 			}
 			Close();
-			PlayerGuide.CheckNextGuide(14);
+			PlayerGuide.CheckNextGuide(PlayerGuide.GUIDE_MAIN_LAB_OPEN);
 		}
 	}
 }
