@@ -81,10 +81,10 @@ namespace HitBall
 
 			btnGo.visible = false;
 			btnBuy.visible = true;
-			btnBuy.title = "" + 5u;
+			btnBuy.title = "" + PlayerChouJiang.PRICE_DIAMOND;
 
 			// The buy button is disabled when the player has fewer than 5 diamonds.
-			btnBuy.enabled = !PlayerData.me.diamond.LitterThan(5ul);
+			btnBuy.enabled = !PlayerData.me.diamond.LitterThan(PlayerChouJiang.PRICE_DIAMOND);
 
 			ctrlIsChoujiang.selectedIndex = isChouJiang ? 1 : 0;
 		}
@@ -109,7 +109,7 @@ namespace HitBall
 			doGo(() =>
 			{
 				// Diamonds are taken only when the spin finishes, not when the button is clicked.
-				PlayerData.me.DelDiamond(5ul);
+				PlayerData.me.DelDiamond(PlayerChouJiang.PRICE_DIAMOND);
 				PlayerChouJiang.inst.DoChouJiang();
 			});
 		}

@@ -54,7 +54,7 @@ namespace HitBall
 
 			btnPlay = GetChild("btnPlay").asButton;
 			// A free energy bottle from a video ad is labelled as worth 2.
-			btnPlay.title = "x" + 2;
+			btnPlay.title = "x" + PlayerFreeEnergyBottle.NUM_EACH_TIME;
 
 			freeTimeLeft = GetChild("freeTimeLeft").asTextField;
 
@@ -119,7 +119,7 @@ namespace HitBall
 			if (isReady) {
 				int count = PlayerFreeEnergyBottle.inst.GetTimesInfo();
 				if (count > 0) {
-					freeTimeLeft.text = string.Format(GameStrings.Get("freeEnergyBottleTimes"), count, 3);
+					freeTimeLeft.text = string.Format(GameStrings.Get("freeEnergyBottleTimes"), count, PlayerFreeEnergyBottle.TIMES_EVERY_DAY);
 					btnPlay.visible = true;
 					return;
 				}

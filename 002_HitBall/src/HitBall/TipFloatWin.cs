@@ -7,7 +7,7 @@ namespace HitBall
     /// </summary>
     public class TipFloatWin : BaseWindow
     {
-        float staySeconds = 1; //运行停留多少秒
+        float staySeconds = STAY_SECONDS; //运行停留多少秒
         string content;
 
         Callback callback;
