@@ -27,17 +27,11 @@ namespace HitBall
 
         private void refreshAmount()
         {
-            bool flag = this.ad != null && this.ad.isReady;
             // Shows zero while no ad is ready, so the displayed amount is never one that cannot be
             // earned.
-            this.amount = (ulong)((!flag) ? 0L : ((long)PlayerFreeDiamond.inst.GetAmount()));
+            this.amount = (this.ad != null && this.ad.isReady) ? PlayerFreeDiamond.inst.GetAmount() : 0UL;
 			base.GetChild("amount").text = "x" + LargeNum.ToShortString(this.amount);
-            Callback<ulong> callback = this.onRefresh;
-            if (callback == null)
-            {
-                return;
-            }
-            callback(this.amount);
+            this.onRefresh?.Invoke(this.amount);
         }
 
         private void onAdReady(bool isReady)

@@ -32,12 +32,7 @@ namespace HitBall
             // The caller hears of the new amount 0.1 s later, not during the refresh.
             this.doOnce(0.1f, delegate (object o)
             {
-                Callback<LargeNum> callback = this.onRefresh;
-                if (callback == null)
-                {
-                    return;
-                }
-                callback(this.amount);
+                this.onRefresh?.Invoke(this.amount);
             }, null);
         }
 
