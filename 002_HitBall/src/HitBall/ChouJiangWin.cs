@@ -135,7 +135,7 @@ namespace HitBall
 			isChouJiang = true;
 			refresh();
 
-			int rounds = 3;
+			int duration = 3;
 			int max = 6;	// 抽奖项目
 			float oneItemRotate = 360.0f / max;
 			int rotate360 = 360 * 10;
@@ -154,7 +154,7 @@ namespace HitBall
 			// 转盘声音
 			GameCtrl.PlayShortSound("Sound_choujiang");
 			// The tweener is kept so that onClickBack can kill it.
-			tweener = center.TweenRotate(rotateTo, rounds).OnComplete(() =>
+			tweener = center.TweenRotate(rotateTo, duration).OnComplete(() =>
 			{
 				tweener = null;
 				onTurnDone?.Invoke();
@@ -232,12 +232,12 @@ namespace HitBall
 		{
 			ulong amount = 4;
 			// Grants 4 tanks of the level given by GetRandomTank for the current unlock, plus one.
-			int index = DataConfig.GetRandomTank(PlayerData.me.unlockTankId).randomTank_level_1 + 1;
-			DataConfig.GetTank(index);
+			int level = DataConfig.GetRandomTank(PlayerData.me.unlockTankId).randomTank_level_1 + 1;
+			DataConfig.GetTank(level);
 			new CongratulationWin(CongratulationItemType.TANK, amount, reset);
 			for (uint i = 0; i < amount; ++i)
 			{
-				PlayerData.me.AddTank(index, TankState.GoldBoxed, true);
+				PlayerData.me.AddTank(level, TankState.GoldBoxed, true);
 			}
 		}
 	}
