@@ -29,21 +29,21 @@ namespace HitBall
 		ulong amount = 0;
         string strAmount = "";
         string urlIcon = null;
-        LargeNum amount2 = LargeNum.ZERO;
-        Callback<CongratulationItemType,LargeNum> callback2 = null;
+        LargeNum largeAmount = LargeNum.ZERO;
+        Callback<CongratulationItemType,LargeNum> largeCallback = null;
         
 		/// <summary>
-		/// LargeNum variant: the amount is returned through callback2, and the gold/diamond counter
+		/// LargeNum variant: the amount is returned through largeCallback, and the gold/diamond counter
 		/// is never preset.
 		/// </summary>
 		public CongratulationWin(CongratulationItemType itemType, LargeNum amount, Callback<CongratulationItemType,LargeNum> callback = null, string urlIcon = null)
 		{
             this.itemType = itemType;
-            this.amount2 = amount;
+            this.largeAmount = amount;
             // A zero amount shows no "xN" label at all rather than "x0".
             strAmount = amount.LargerThan(0) ? ("x" + amount.ToShortString()) : "";
             this.setAmountShow = false;
-            this.callback2 = callback;
+            this.largeCallback = callback;
             this.urlIcon = urlIcon;
 			createUI("HitBall", "CongratulationWinUI", new Callback(onUIComlete), true, true, true, null, null, false, false);
 		}
@@ -90,7 +90,7 @@ namespace HitBall
             GameCtrl.PlayShortSound("Sound_congratulation");
 
             goldDiam = this.AddComp(new PlayerGoldDiam(GetChild(mainView, "gold_diam")));
-            string tankName = "";
+            string itemName = "";
             if (itemType == CongratulationItemType.GOLD)
             {
 				goldDiam.SetShow(false, true);
@@ -110,27 +110,27 @@ namespace HitBall
             else if (itemType == CongratulationItemType.ITEM_SHOUYI)
             {
                 goldDiam.SetShow(false, false);
-                tankName = ItemBuffShouYi.inst.name;
+                itemName = ItemBuffShouYi.inst.name;
                 strAmount = "";
             }
             else if (itemType == CongratulationItemType.ITEM_ZENGYI)
             {
                 goldDiam.SetShow(false, false);
-                tankName = ItemBuffZengYi.inst.name;
+                itemName = ItemBuffZengYi.inst.name;
                 strAmount = "";
             }
             else if (itemType == CongratulationItemType.TANK)
             {
                 goldDiam.SetShow(false, false);
                 // For TANK the amount goes into the localized name text instead of the "xN" label.
-                tankName = string.Format(GameStrings.Get("tanksAmount"), amount);
+                itemName = string.Format(GameStrings.Get("tanksAmount"), amount);
                 strAmount = "";
             }
 
             GetChild("btnOK").onClick.Set(onClickOK);
 			comp.GetController("itemType").selectedIndex = (int)itemType;
 			GetChild("amount").text = strAmount;
-			GetChild("name").text = tankName;
+			GetChild("name").text = itemName;
             if (!String.IsNullOrEmpty(urlIcon)) {
                 GetChild("icon").asLoader.url = urlIcon;
             }
@@ -182,7 +182,7 @@ namespace HitBall
 		}
 
 		/// <summary>
-		/// Only one of callback and callback2 is ever set by a constructor, so the caller gets
+		/// Only one of callback and largeCallback is ever set by a constructor, so the caller gets
 		/// exactly one notification, after the window has closed and the ad has been dismissed.
 		/// </summary>
 		void doClose()
@@ -190,7 +190,7 @@ namespace HitBall
 			Close();
 			adYuans?.CloseAD();
             callback?.Invoke(itemType, amount);
-            callback2?.Invoke(itemType, amount2);
+            largeCallback?.Invoke(itemType, largeAmount);
         }
     }
 }
