@@ -73,7 +73,7 @@ namespace HitBall
         {
 			var taskDones = new List<TaskInfo>();
 			var taskDoings = new List<TaskInfo>();
-			var taskDoinged = new List<TaskInfo>();
+			var taskGotAwards = new List<TaskInfo>();
             foreach (var key in PlayerTask.keys)
             {
                 TaskInfo info = new TaskInfo();
@@ -89,15 +89,15 @@ namespace HitBall
 				info.progress = 1.0 * info.amount / info.task.amount;
 				if (info.state == PlayerTask.State.DONE) taskDones.Add(info);
                 else if (info.state == PlayerTask.State.DOING) taskDoings.Add(info);
-				else taskDoinged.Add(info);
+				else taskGotAwards.Add(info);
             }
 			taskDones.Sort(compareTaskInfo);
             taskDoings.Sort(compareTaskInfo);
-            taskDoinged.Sort(compareTaskInfo);
+            taskGotAwards.Sort(compareTaskInfo);
             infos.Clear();
 			infos.AddRange(taskDones);
             infos.AddRange(taskDoings);
-			infos.AddRange(taskDoinged);
+			infos.AddRange(taskGotAwards);
         }
 
         /// <summary>
@@ -148,18 +148,18 @@ namespace HitBall
 			GetChild(item, "award").text = "x" + info.task.award;
 			GetChild(item, "awardCashPoint").text = "x" + LargeNum.ToShortString((ulong)info.task.cash_point);
 			item.asCom.GetController("cashpoint").selectedIndex = PlayerCashPoint.isEnabled && info.task.cash_point > 0 ? 1 : 0;
-            Controller c = item.asCom.GetController("state");
+            Controller ctrlState = item.asCom.GetController("state");
 
             if (info.state == PlayerTask.State.DOING)
             {
-				c.selectedIndex = 0;
-                GProgressBar c0 = GetChild(item, "prog").asProgress;
+				ctrlState.selectedIndex = 0;
+                GProgressBar prog = GetChild(item, "prog").asProgress;
                 GetChild(item, "progName").asTextField.text = info.progText;
-                c0.value = info.progress * c0.max;
+                prog.value = info.progress * prog.max;
             }
             else if (info.state == PlayerTask.State.DONE)
             {
-				c.selectedIndex = 1;
+				ctrlState.selectedIndex = 1;
                 var btn = GetChild(item, "btnGetAward").asButton;
                 // The award icon and task key travel with the button, so the award handler knows
                 // both where to start the fly animation and which task to claim.
@@ -168,7 +168,7 @@ namespace HitBall
             }
             else
             {
-				c.selectedIndex = 2;
+				ctrlState.selectedIndex = 2;
             }
         }
 
