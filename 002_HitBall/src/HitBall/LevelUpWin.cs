@@ -15,8 +15,8 @@ namespace HitBall {
 
 			// When the new level has no config row, the window closes without showing rewards or
 			// an ad.
-			DOPlayerLevel src = DataConfig.GetLevel(PlayerData.me.level);
-			if (src == null) {
+			DOPlayerLevel levelCfg = DataConfig.GetLevel(PlayerData.me.level);
+			if (levelCfg == null) {
 				Close();
 				return;
 			}
@@ -25,28 +25,28 @@ namespace HitBall {
 			list.RemoveChildrenToPool();
 			int reward_count = 0;
 
-			if (src.reward_plane > 0) {
-				GComponent item1 = list.AddItemFromPool().asCom;
-				item1.GetChild("plane").asLabel.title = string.Format(GameStrings.Get("fmtLevelUpAddPlane"), src.reward_plane);
-				item1.GetController("type").selectedIndex = 0;
+			if (levelCfg.reward_plane > 0) {
+				GComponent planeItem = list.AddItemFromPool().asCom;
+				planeItem.GetChild("plane").asLabel.title = string.Format(GameStrings.Get("fmtLevelUpAddPlane"), levelCfg.reward_plane);
+				planeItem.GetController("type").selectedIndex = 0;
 				reward_count++;
 			}
-			if (src.reward_gold > 0) {
-				GComponent item2 = list.AddItemFromPool().asCom;
-				item2.GetChild("gold").asLabel.title = LargeNum.ToShortString(src.reward_gold);
-				item2.GetController("type").selectedIndex = 1;
+			if (levelCfg.reward_gold > 0) {
+				GComponent goldItem = list.AddItemFromPool().asCom;
+				goldItem.GetChild("gold").asLabel.title = LargeNum.ToShortString(levelCfg.reward_gold);
+				goldItem.GetController("type").selectedIndex = 1;
 				reward_count++;
 			}
-			if (src.reward_diamond > 0) {
-				GComponent item3 = list.AddItemFromPool().asCom;
-				item3.GetChild("diamond").asLabel.title = "" + src.reward_diamond;
-				item3.GetController("type").selectedIndex = 2;
+			if (levelCfg.reward_diamond > 0) {
+				GComponent diamondItem = list.AddItemFromPool().asCom;
+				diamondItem.GetChild("diamond").asLabel.title = "" + levelCfg.reward_diamond;
+				diamondItem.GetController("type").selectedIndex = 2;
 				reward_count++;
 			}
 			// When a cash reward can be claimed, the ad is delayed until the cash window calls
 			// back, so the two never stack.
-			if (src.reward_cash > 0 && PlayerCashPoint.inst.canGetCash(src.reward_cash)) {
-				HongbaoNewLevelWin.Show(src.reward_cash, (isOpen) => {
+			if (levelCfg.reward_cash > 0 && PlayerCashPoint.inst.canGetCash(levelCfg.reward_cash)) {
+				HongbaoNewLevelWin.Show(levelCfg.reward_cash, (isOpen) => {
 					showAd();
 				});
 			}
