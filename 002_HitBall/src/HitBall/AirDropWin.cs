@@ -58,10 +58,10 @@ namespace HitBall{
         /// 5.
         /// </summary>
         private void randomItem(){
-            var val  = Random.Range(0f, 100f);
+            var roll = Random.Range(0f, 100f);
             var per1 = 40f;
             // Inclusive bounds; a roll of exactly 40 still selects ShouYi.
-            if(val <= per1){
+            if(roll <= per1){
                 priceDiamond = 10;
                 itemName     = ItemBuffShouYi.inst.name;
                 itemType     = CongratulationItemType.ITEM_SHOUYI;
@@ -69,7 +69,7 @@ namespace HitBall{
             }
 
             var per2 = per1 + 40f;
-            if(val <= per2){
+            if(roll <= per2){
                 priceDiamond = 5;
                 itemName     = ItemBuffZengYi.inst.name;
                 itemType     = CongratulationItemType.ITEM_ZENGYI;
@@ -131,8 +131,8 @@ namespace HitBall{
         }
 
         private void getDiamond(){
-            var val = 100ul;
-            new CongratulationWin(CongratulationItemType.DIAMOND, val);
+            var amount = 100ul;
+            new CongratulationWin(CongratulationItemType.DIAMOND, amount);
             PlayerData.me.AddDiamond(100ul);
         }
 

@@ -31,10 +31,10 @@ namespace HitBall
             this.ctrlAd = view.GetController("ad");
             this.ctrlAd.selectedIndex = 0;
             this.ad = base.AddComp(new AD_VideoButtion(this.GetChild("btnPlay"), "double_mfzs", new Callback<bool>(this.onAdPlayed), new Callback<bool>(this.onAdReady), null));
-            LargeNum num = new LargeNum(this.gold);
+            LargeNum baseGold = new LargeNum(this.gold);
             // res holds gold, adding it twice gives 3x; e.g. 100 shows as x300, matching the
             // Multiply(3) payout.
-            this.ad.SetTitle("x" + res.Add(num).Add(num).ToShortString());
+            this.ad.SetTitle("x" + res.Add(baseGold).Add(baseGold).ToShortString());
             this.AddEventListener("GUIDE_SHOW", new Event_CallBack(this.onGuideShow));
         }
 
@@ -81,11 +81,11 @@ namespace HitBall
                 return;
             }
             this.onClose();
-            LargeNum num = new LargeNum(this.gold).Multiply(3UL);
-            new CongratulationWin(CongratulationItemType.GOLD, num, delegate (CongratulationItemType a, LargeNum b)
+            LargeNum tripleGold = new LargeNum(this.gold).Multiply(3UL);
+            new CongratulationWin(CongratulationItemType.GOLD, tripleGold, delegate (CongratulationItemType a, LargeNum b)
             {
             }, null);
-            PlayerData.me.AddGold(num);
+            PlayerData.me.AddGold(tripleGold);
             PlayerTask.AddAmount("getOfflineIncome", 1L);
         }
 

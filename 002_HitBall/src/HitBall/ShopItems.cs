@@ -299,9 +299,9 @@ namespace HitBall
 
 			if (indexShowing < listItems.Count) {
 				GObject item = listItems [indexShowing];
-				Vector2 v2 = list.GlobalToLocal (item.LocalToGlobal (Vector2.zero));
+				Vector2 pos = list.GlobalToLocal (item.LocalToGlobal (Vector2.zero));
 
-				if (v2.y < list.height) {
+				if (pos.y < list.height) {
 					GTweener tw = item.TweenMoveX (0, durationMove).OnComplete (onTweenDone);
 					tweeners.Add (tw);
 					indexShowing += 1;

@@ -127,10 +127,10 @@ namespace HitBall
 
 		void initList ()
 		{
-			DOTank tbe = DataConfig.GetTank (PlayerData.me.unlockTankId);
-			tbe = DataConfig.GetTank (DataConfig.TANK_COUNT);
+			DOTank tank = DataConfig.GetTank (PlayerData.me.unlockTankId);
+			tank = DataConfig.GetTank (DataConfig.TANK_COUNT);
 
-			int max = Mathf.Max (tbe.unlock_buy_gold_level, tbe.unlock_buy_diamond_level);
+			int max = Mathf.Max (tank.unlock_buy_gold_level, tank.unlock_buy_diamond_level);
 
 			list.RemoveChildrenToPool ();
 			for (int i = 1; i <= max; i++) {
@@ -143,29 +143,29 @@ namespace HitBall
 		{
 			priceRate = BuyTank.GetPriceRate ();
 
-			DOTank tbe = DataConfig.GetTank (PlayerData.me.unlockTankId);
-			int maxGold = tbe.unlock_buy_gold_level;
-			int maxDiamond = tbe.unlock_buy_diamond_level;
+			DOTank tank = DataConfig.GetTank (PlayerData.me.unlockTankId);
+			int maxGold = tank.unlock_buy_gold_level;
+			int maxDiamond = tank.unlock_buy_diamond_level;
 
-			int freeTank = tbe.freeTank_video;
+			int freeTank = tank.freeTank_video;
 
 			infos.Clear ();
 			for (int i = 1; i <= listItems.Count; i++) {
 
-				tbe = DataConfig.GetTank (i);
-				float priceRateFull = BuyTank.GetPriceRateOfTank (tbe, priceRate);
+				tank = DataConfig.GetTank (i);
+				float priceRateFull = BuyTank.GetPriceRateOfTank (tank, priceRate);
 
 				TankInfo info = new TankInfo ();
-				info.id = tbe.id;
-				info.name = tbe.name;
-				info.urlIcon = HitBallUI.UI_ItemUrl (tbe.icon);
+				info.id = tank.id;
+				info.name = tank.name;
+				info.urlIcon = HitBallUI.UI_ItemUrl (tank.icon);
 				info.priceRateTotal = priceRateFull;
-				info.buyGold = new LargeNum (tbe.buy_gold).Multiply (priceRateFull);
-				info.buyDiamond = tbe.buy_diamond;
+				info.buyGold = new LargeNum (tank.buy_gold).Multiply (priceRateFull);
+				info.buyDiamond = tank.buy_diamond;
 
-				info.buyUseGold = (tbe.id <= maxGold);
-				info.buyUseDiamond = !info.buyUseGold && !(tbe.id > maxDiamond);
-				info.mustPlay = tbe.id == freeTank && !PlayerFreeTank.inst.isLocked ();
+				info.buyUseGold = (tank.id <= maxGold);
+				info.buyUseDiamond = !info.buyUseGold && !(tank.id > maxDiamond);
+				info.mustPlay = tank.id == freeTank && !PlayerFreeTank.inst.isLocked ();
 
 				infos.Add (info);
 			}
@@ -269,9 +269,9 @@ namespace HitBall
 
 			if (indexShowing < listItems.Count) {
 				GObject item = listItems [indexShowing];
-				Vector2 v2 = list.GlobalToLocal (item.LocalToGlobal (Vector2.zero));
+				Vector2 pos = list.GlobalToLocal (item.LocalToGlobal (Vector2.zero));
 
-				if (v2.y < list.height) {
+				if (pos.y < list.height) {
 					GTweener tw = item.TweenMoveX (0, durationMove).OnComplete (onTweenDone);
 					tweeners.Add (tw);
 					indexShowing += 1;

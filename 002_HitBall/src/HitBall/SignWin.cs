@@ -99,11 +99,11 @@ namespace HitBall
             if (!player.signedToday)
             {
                 // The config is 1-based by day, so the next day to claim is signedDayCount + 1.
-                var s       = DataConfig.GetSignIn(player.signedDayCount + 1);
-                if(s != null)
+                var signIn  = DataConfig.GetSignIn(player.signedDayCount + 1);
+                if(signIn != null)
                 {
-                    reward      = s.reward;
-                    rewardBuyAd = s.reward * s.freeMultiple_video;
+                    reward      = signIn.reward;
+                    rewardBuyAd = signIn.reward * signIn.freeMultiple_video;
                 }
             }
         }
