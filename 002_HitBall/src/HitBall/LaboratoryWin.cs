@@ -64,8 +64,8 @@ namespace HitBall
             renderItemWaiting(list.AddItemFromPool());
 
 			// Lab ids are 1-based while list indices are 0-based, e.g. id 2 scrolls to page 1.
-			int id = getDefaultId() - 1;
-			if (id >= 0 && id < DataConfig.LAB_COUNT) list.ScrollToView(id, false);
+			int index = getDefaultId() - 1;
+			if (index >= 0 && index < DataConfig.LAB_COUNT) list.ScrollToView(index, false);
 
 			list.scrollPane.onScroll.Add(showInfo);
 			showInfo();
@@ -107,14 +107,14 @@ namespace HitBall
 
         void onClickRight()
         {
-			int id = list.GetFirstChildInView();
-			if (id + 1 < list.numItems) list.ScrollToView(id + 1, true);
+			int index = list.GetFirstChildInView();
+			if (index + 1 < list.numItems) list.ScrollToView(index + 1, true);
         }
 
 		void onClickLeft()
         {
-			int id = list.GetFirstChildInView();
-			if(id > 0) list.ScrollToView(id - 1, true);
+			int index = list.GetFirstChildInView();
+			if(index > 0) list.ScrollToView(index - 1, true);
         }
 
 		void onClickGetTask()

@@ -93,10 +93,10 @@ namespace HitBall
             this.list.itemRenderer = renderItem;
             this.list.numItems = PaoDan.infos.Count + 2;
 
-            var id = (info == null ? getDefaultId() : info.id) - 1;
-            if (id >= 0 && id < DataConfig.AMMO_COUNT)
+            var index = (info == null ? getDefaultId() : info.id) - 1;
+            if (index >= 0 && index < DataConfig.AMMO_COUNT)
             {
-                this.list.ScrollToView(id, false);
+                this.list.ScrollToView(index, false);
             }
 
             this.list.scrollPane.onScroll.Add(doEffect);
@@ -288,10 +288,10 @@ namespace HitBall
             this.list.itemRenderer = renderTank;
             this.list.numItems = this.tanks.Count + 2;
 
-            var id = this.getDefaultTankId() - 1;
-            if (id >= 0 && id < DataConfig.TANK_COUNT)
+            var index = this.getDefaultTankId() - 1;
+            if (index >= 0 && index < DataConfig.TANK_COUNT)
             {
-                this.list.ScrollToView(id, false);
+                this.list.ScrollToView(index, false);
             }
 
             this.list.scrollPane.onScroll.Add(doEffect);
@@ -300,17 +300,17 @@ namespace HitBall
         
         private int getDefaultTankId()
         {
-            var arr = new List<int>();
+            var nextTankIds = new List<int>();
             for (int i = 1; i <= 2; i++)
             {
                 var unlockId = PlayerData.me.unlockTankId + i;
                 if (unlockId == PlayerData.me.usingTankId_AD) continue;
                 if (unlockId > DataConfig.TANK_COUNT || unlockId <= 0) continue;
-                arr.Add(unlockId);
+                nextTankIds.Add(unlockId);
             }    
-            if (arr.Count < 1)
+            if (nextTankIds.Count < 1)
                 return PlayerData.me.unlockTankId;
-            return arr[UnityEngine.Random.Range(0, arr.Count)];
+            return nextTankIds[UnityEngine.Random.Range(0, nextTankIds.Count)];
         }
 
         private int getUsingTankId()
