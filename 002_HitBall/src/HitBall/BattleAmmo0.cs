@@ -179,7 +179,7 @@ namespace HitBall
         private void FixedUpdate()
         {
             // 当静止的时候，停止类型三的效果，表现为：物体受重力回复下落到静止的状态
-            if (3 == typeId && ammoEffectValid && isStoped())
+            if (AmmoType.Ammo3 == typeId && ammoEffectValid && isStoped())
             {
                 stopAmmoType3Effect();
             }

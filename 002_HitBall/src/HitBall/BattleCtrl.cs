@@ -225,7 +225,7 @@ namespace HitBall
 			// case other code changed it.
 			Physics.gravity = new Vector3(0, -gravity, 0);
 			// The skill shot is ammo 11 when the robot is in use, otherwise 10.
-			skillAmmoId = isUsingRobot ? 11 : 10;
+			skillAmmoId = isUsingRobot ? AmmoType.AmmoSkillRobot : AmmoType.AmmoSkillHole;
 
 			isUseSkill = false;
 			ammoCount = 0;
@@ -301,11 +301,11 @@ namespace HitBall
 		private void preloadAmmos()
 		{
 			List<int> angmos = new List<int>();
-			angmos.Add(1);
-			angmos.Add(2);
-			angmos.Add(3);
-			angmos.Add(4);
-			angmos.Add(5);
+			angmos.Add(AmmoType.Ammo1);
+			angmos.Add(AmmoType.Ammo2);
+			angmos.Add(AmmoType.Ammo3);
+			angmos.Add(AmmoType.Ammo4);
+			angmos.Add(AmmoType.Ammo5);
 
 			preloadAmmos(angmos);
 		}
@@ -439,7 +439,7 @@ namespace HitBall
 				float ammoMass = BattleTank.inst.ammoMass;
 				// Ammo 4 is two bodies joined by a FixedJoint, and each half gets its own
 				// BattleAmmo.
-				if (ammoId == 4) {
+				if (ammoId == AmmoType.Ammo4) {
 					GameObject top = trans.Find("1").gameObject;
 					GameObject bottom = trans.Find("2").gameObject;
 

@@ -48,16 +48,16 @@ namespace HitBall
 					new GuideUI_Battle_ShootBomb();
 					break;
 				case 10:
-					new GuideUI_Battle_TrialAmmo(2);
+					new GuideUI_Battle_TrialAmmo(AmmoType.Ammo2);
 					break;
 				case 11:
-					new GuideUI_Battle_TrialAmmo(3);
+					new GuideUI_Battle_TrialAmmo(AmmoType.Ammo3);
 					break;
 				case 12:
-					new GuideUI_Battle_TrialAmmo(4);
+					new GuideUI_Battle_TrialAmmo(AmmoType.Ammo4);
 					break;
 				case 13:
-					new GuideUI_Battle_TrialAmmo(5);
+					new GuideUI_Battle_TrialAmmo(AmmoType.Ammo5);
 					break;
 				default:
 					// No matching guide: the id is cleared and nothing is dispatched or marked
