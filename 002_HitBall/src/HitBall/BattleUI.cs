@@ -48,11 +48,11 @@ namespace HitBall
             // Mode 1 is endless, 2 is challenge, and anything else is a normal level with the
             // tutorial guide.
             comp.GetController("mode").selectedIndex = BattleCtrl.mode;
-            if(BattleCtrl.mode == 1)
+            if(BattleCtrl.mode == BattleCtrl.MODE_ENDLESS)
             {
                 chapterInfo = AddComp<BattleUI_ChapterInfoEndless>(new BattleUI_ChapterInfoEndless(GetChild("chapterInfoEndless")));
             }
-            else if (BattleCtrl.mode == 2)
+            else if (BattleCtrl.mode == BattleCtrl.MODE_TIAOZHAN)
             {
                 chapterInfo = AddComp<BattleUI_ChapterInfoTiaoZhan>(new BattleUI_ChapterInfoTiaoZhan(GetChild("chapterInfoTZ")));
             }
@@ -67,7 +67,7 @@ namespace HitBall
             GetChild("btnPause").onClick.Set(onClickPause);
             GetChild("shoot").onTouchBegin.Set(onShoot);
 
-            if (BattleCtrl.mode == 0)
+            if (BattleCtrl.mode == BattleCtrl.MODE_NORMAL)
             {
                 AddComp<BattleUI_Guide>(new BattleUI_Guide());
             }

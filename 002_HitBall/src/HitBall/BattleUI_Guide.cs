@@ -27,7 +27,7 @@ namespace HitBall
 			}
 
 			// Tutorial prompts appear only in mode 0.
-			if (BattleCtrl.mode != 0) return;
+			if (BattleCtrl.mode != BattleCtrl.MODE_NORMAL) return;
 
 			guideNow = PlayerGuide.inst.GetGuideBattle(BattleCtrl.inst.chapterId, openFirstSkill);
 			switch (guideNow)

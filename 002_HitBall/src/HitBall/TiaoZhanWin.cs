@@ -64,7 +64,7 @@ namespace HitBall
             var list = PlayerLvCheng.inst.infos;
             // Picks a random entry from PlayerLvCheng.inst.infos and passes its id with mode 2; an
             // empty list would make Range return 0 and the indexer throw.
-            MainUI.inst.startGames.goBattleScene(list[UnityEngine.Random.Range(0, list.Count)].id, 2);
+            MainUI.inst.startGames.goBattleScene(list[UnityEngine.Random.Range(0, list.Count)].id, BattleCtrl.MODE_TIAOZHAN);
         }
 
         private void onAdReady(bool isReady)
