@@ -6,12 +6,12 @@ namespace HitBall
 		/// Static, so the current guide id is shared across instances and reset each time a new one
 		/// is built.
 		/// </summary>
-		static int guideNow = 0;
+		static int guideNow = PlayerGuide.GUIDE_NONE;
 
 		public BattleUI_Guide()
 		{
 			AddEventListener("GUIDE_NEXT", CheckGuide);
-			guideNow = 0;
+			guideNow = PlayerGuide.GUIDE_NONE;
 		}
 
 		void doCheckGuide()
@@ -20,7 +20,7 @@ namespace HitBall
 
 			// The skill energy is filled for guide 7 on level 1, sublevel 5 before the mode check,
 			// so it happens in any mode.
-			if (!PlayerGuide.inst.isGuideDone(7) && BattleCtrl.inst.levelId == 1 && BattleCtrl.inst.subLevelId == 5)
+			if (!PlayerGuide.inst.isGuideDone(PlayerGuide.GUIDE_BATTLE_USE_SKILL) && BattleCtrl.inst.levelId == 1 && BattleCtrl.inst.subLevelId == 5)
 			{
 				BattleUI.inst.btnSkill.SetEnergyFullForGuide();
 				openFirstSkill = true;
@@ -32,37 +32,37 @@ namespace HitBall
 			guideNow = PlayerGuide.inst.GetGuideBattle(BattleCtrl.inst.chapterId, openFirstSkill);
 			switch (guideNow)
 			{
-				case 5:
+				case PlayerGuide.GUIDE_BATTLE_GOAL_INTRO:
 					new GuideUI_Battle_Goal();
 					break;
-				case 6:
+				case PlayerGuide.GUIDE_BATTLE_SHOOT_AMMO:
 					new GuideUI_Battle_Shoot();
 					break;
-				case 7:
+				case PlayerGuide.GUIDE_BATTLE_USE_SKILL:
 					new GuideUI_Battle_Skill();
 					break; 
-				case 8:
+				case PlayerGuide.GUIDE_BATTLE_SHOOT_TRICKS:
 					new GuideUI_Battle_Tricks();
 					break;
-				case 9:
+				case PlayerGuide.GUIDE_BATTLE_SHOOT_BOMB:
 					new GuideUI_Battle_ShootBomb();
 					break;
-				case 10:
+				case PlayerGuide.GUIDE_BATTLE_AMMO_TRIAL_2:
 					new GuideUI_Battle_TrialAmmo(AmmoType.Ammo2);
 					break;
-				case 11:
+				case PlayerGuide.GUIDE_BATTLE_AMMO_TRIAL_3:
 					new GuideUI_Battle_TrialAmmo(AmmoType.Ammo3);
 					break;
-				case 12:
+				case PlayerGuide.GUIDE_BATTLE_AMMO_TRIAL_4:
 					new GuideUI_Battle_TrialAmmo(AmmoType.Ammo4);
 					break;
-				case 13:
+				case PlayerGuide.GUIDE_BATTLE_AMMO_TRIAL_5:
 					new GuideUI_Battle_TrialAmmo(AmmoType.Ammo5);
 					break;
 				default:
 					// No matching guide: the id is cleared and nothing is dispatched or marked
 					// done.
-					guideNow = 0;
+					guideNow = PlayerGuide.GUIDE_NONE;
 					return;
 			}
 			EventManager.GetInstance.DispatchEvent("GUIDE_SHOW", guideNow);
