@@ -39,7 +39,7 @@ namespace HitBall
         {
 
             // 20 points counts as success and is also the score that gives a full scale of 1.
-            bool isSuccess = chapterScore >= 20;
+            bool isSuccess = chapterScore >= PlayerModeTiaoZhan.CHAPTER_COUNT;
 
             PlayerModeTiaoZhan.inst.DoTiaoZhanEnd(chapterScore);
 
@@ -62,7 +62,7 @@ namespace HitBall
             }
             // A score of 10 on failure gives 10/20 * 0.6 = 0.3. A score of 30 on success gives
             // 1.5.
-            float scale = (chapterScore / 20f) * (isSuccess ? 1f : 0.6f);
+            float scale = (chapterScore / (float)PlayerModeTiaoZhan.CHAPTER_COUNT) * (isSuccess ? 1f : PlayerModeTiaoZhan.FAIL_AWARD_RATE);
             
             DOTank tank = DataConfig.GetTank(BattleTank.inst.tankId);
             // Tank award times 8 times scale, truncated: award 40 at scale 0.3 gives 96.

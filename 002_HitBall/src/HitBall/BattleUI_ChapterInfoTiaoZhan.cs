@@ -10,7 +10,7 @@ namespace HitBall
 	/// </summary>
 	public class BattleUI_ChapterInfoTiaoZhan : BattleUI_ChapterInfo
 	{
-		const int CHAPTER_TOTAL = 20;
+		const int CHAPTER_TOTAL = PlayerModeTiaoZhan.CHAPTER_COUNT;
 
 		GProgressBar progress;
 

@@ -46,7 +46,7 @@ namespace HitBall
         private void init()
         {
             // The challenge score is shown against a fixed total of 20.
-            progress.text = string.Format(GameStrings.Get("fmtTiaoZhanProgress"), PlayerModeTiaoZhan.inst.chapterScore, 20);
+            progress.text = string.Format(GameStrings.Get("fmtTiaoZhanProgress"), PlayerModeTiaoZhan.inst.chapterScore, PlayerModeTiaoZhan.CHAPTER_COUNT);
             refresh();
         }
 
