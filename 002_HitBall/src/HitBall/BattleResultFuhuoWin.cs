@@ -84,12 +84,12 @@ namespace HitBall
             // The number shown is the whole seconds left, rounded up. For example, with 0.6 of the
             // time remaining, ceil(5 × 0.6) gives 3, and each change of the number plays a tick
             // sound.
-            string len = Mathf.Ceil(countDownSeconds * circle.fillAmount).ToString();
-            if(len != count.text)
+            string secondsLeft = Mathf.Ceil(countDownSeconds * circle.fillAmount).ToString();
+            if(secondsLeft != count.text)
             {
                 GameCtrl.PlayShortSound("Sound_comeBack");
             }
-            count.text = len;
+            count.text = secondsLeft;
             countDownTime += countDownInterval;
         }
     }

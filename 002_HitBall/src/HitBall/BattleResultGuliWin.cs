@@ -16,26 +16,26 @@ namespace HitBall
         {
             GameCtrl.PlayShortSound("Sound_fighting");
             int totalAmmoCount = BattleCtrl.inst.ammoTotal;
-            int usedAmmoCount = BattleCtrl.inst.ammoCount;
+            int leftAmmoCount = BattleCtrl.inst.ammoCount;
             Controller con = comp.GetController("show");
-            // The first matching branch wins, so no ammo used or 1 ammo used takes priority over
-            // the remaining-ammo checks.
-            if(usedAmmoCount == 0)
+            // The first matching branch wins, so no ammo left or 1 ammo left takes priority over
+            // the used-ammo checks.
+            if(leftAmmoCount == 0)
             {
                 con.selectedIndex = 4;
                 PlayerTask.AddAmount("finishGuliGood", 1);
             }
-            else if(usedAmmoCount ==1)
+            else if(leftAmmoCount ==1)
             {
                 con.selectedIndex = 3;
                 PlayerTask.AddAmount("finishGuliExcellent", 1);
             }
-            else if(totalAmmoCount == usedAmmoCount + 2)
+            else if(totalAmmoCount == leftAmmoCount + 2)
             {
                 con.selectedIndex = 1;
                 PlayerTask.AddAmount("finishGuliSkilled", 1);
             }
-            else if(totalAmmoCount == usedAmmoCount + 1)
+            else if(totalAmmoCount == leftAmmoCount + 1)
             {
                 con.selectedIndex = 0;
                 PlayerTask.AddAmount("finishGuliPerfect", 1);
