@@ -30,8 +30,8 @@ namespace HitBall
                 tip.title = GameStrings.Get("fmtTipNoChapterNeeded");
             else
             {
-                int chapterIndexNow = Mathf.Max(PlayerModeEndless.inst.chapterScore + 1, 3);
-                tip.title = string.Format(GameStrings.Get("fmtTipChapterNeeded"), chapterIndexNow - currChapterIndex);
+                int chapterIndexNeeded = Mathf.Max(PlayerModeEndless.inst.chapterScore + 1, 3);
+                tip.title = string.Format(GameStrings.Get("fmtTipChapterNeeded"), chapterIndexNeeded - currChapterIndex);
             }
 
             SetVisible(true);

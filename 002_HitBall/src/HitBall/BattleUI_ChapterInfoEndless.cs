@@ -103,10 +103,10 @@ namespace HitBall
 				cashPoint.refresh(currChapterIndex, isNewScore);
 				// Cash is offered only while today's endless chance remains; 0 means no reward
 				// window, and the next chapter loads straight away.
-				float hongbaoWin = PlayerCashPoint.inst.haveEndlessChanceToday() ? PlayerCashPoint.inst.cashOfEndlessMode.GetNext() : 0;
-				if (hongbaoWin > 0)
+				float cash = PlayerCashPoint.inst.haveEndlessChanceToday() ? PlayerCashPoint.inst.cashOfEndlessMode.GetNext() : 0;
+				if (cash > 0)
 				{
-					HongbaoStageEndlessWin.Show(hongbaoWin, (result) => {
+					HongbaoStageEndlessWin.Show(cash, (result) => {
 						loadChapter();
 					});
 					return;
@@ -137,10 +137,10 @@ namespace HitBall
 			// The result cash reward needs a new best and at least 3 cleared chapters.
 			if (PlayerCashPoint.isEnabled && isNewScore && currChapterIndex >= 3)
 			{
-				float hongbaoWin = PlayerCashPoint.inst.cashOfEndlessModeResult.GetNext();
-				if (hongbaoWin > 0)
+				float cash = PlayerCashPoint.inst.cashOfEndlessModeResult.GetNext();
+				if (cash > 0)
 				{
-					HongbaoStageEndlessResultWin.Show(hongbaoWin, showResult);
+					HongbaoStageEndlessResultWin.Show(cash, showResult);
 					return;
 				}
 			}

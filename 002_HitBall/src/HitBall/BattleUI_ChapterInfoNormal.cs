@@ -61,10 +61,10 @@ namespace HitBall
 					BattleCtrl.inst.onChapterFinished();
 					if (PlayerCashPoint.isEnabled)
 					{
-						float hongbaoWin = PlayerCashPoint.inst.cashOfNormalMode.GetNext();
-						if (hongbaoWin > 0)
+						float cash = PlayerCashPoint.inst.cashOfNormalMode.GetNext();
+						if (cash > 0)
 						{
-							HongbaoStageNormalWin.Show(hongbaoWin, (isOpened) => {
+							HongbaoStageNormalWin.Show(cash, (isOpened) => {
 								new BattleResultSuccWin(isOpened);
 							});
 							return;
