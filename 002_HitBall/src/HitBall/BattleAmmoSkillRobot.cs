@@ -7,8 +7,8 @@ namespace HitBall
 /// </summary>
 public class BattleAmmoSkillRobot:MonoBehaviour
 {BattleAmmo ammo;
-    /**孔技能的特效缩放倍数*/
-    const float skillEffectScale=0.2f;
+    /**把目标发给黑洞前的延时（秒）*/
+    const float sendToHoleDelay=0.2f;
     /**技能位置*/
     Vector3[] poses=new Vector3[]{Vector3.left*1.5f,Vector3.back*1.5f,Vector3.right*1.5f,Vector3.forward*1.5f};
     /**技能*/
@@ -64,7 +64,7 @@ public class BattleAmmoSkillRobot:MonoBehaviour
             });
             skillEffect.transform.DOLocalMove(Vector3.zero,1).SetEase(Ease.Linear);
             //类加光效果
-            Invoke("sendAllGoalToHole",skillEffectScale);
+            Invoke("sendAllGoalToHole",sendToHoleDelay);
         }else{
             Destroy(gameObject);
         }

@@ -64,10 +64,10 @@ namespace HitBall
 
             var vectorCenter = screenCenterShootPos - this.transform.position; //屏幕中点到物体的射线 
 
-            var vector = screenShootPos - this.transform.position; //摄像机到物体的角度 射线
+            var vectorShoot = screenShootPos - this.transform.position; //摄像机到物体的角度 射线
 
             // Vector3.Angle is never negative, so the side of the screen sets the sign.
-            var zValue = Vector3.Angle(vectorCenter, vector);
+            var zValue = Vector3.Angle(vectorCenter, vectorShoot);
 
             if (Input.mousePosition.x < Screen.width / 2)
             {
