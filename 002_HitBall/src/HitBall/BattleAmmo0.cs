@@ -411,7 +411,7 @@ namespace HitBall
             }
             if (GetComponent<BattleDisappear>() == null)
             {
-                BattleDisappear disappear = gameObject.AddComponent<BattleDisappear>();
+                gameObject.AddComponent<BattleDisappear>();
             }
         }
 

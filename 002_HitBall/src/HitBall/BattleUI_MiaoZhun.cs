@@ -42,8 +42,7 @@ namespace HitBall
 		{
 			SetVisible(false);
 			// The position of the tap that started this shot, where the aim marker shows.
-			UnityEngine.Vector2 localPos = shootPos;
-			BattleCtrl.inst.Shoot(localPos);
+			BattleCtrl.inst.Shoot(shootPos);
 		}
 
 		void onRobotPrepared(object o = null)
