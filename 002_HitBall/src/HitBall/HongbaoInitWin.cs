@@ -16,7 +16,7 @@ namespace HitBall
 		/// <summary>
 		/// New player envelope with a fixed 15 and no ad; it opens on its own after 2 seconds.
 		/// </summary>
-		public HongbaoInitWin( Callback<bool> callback ) : base(15, null, callback){
+		public HongbaoInitWin( Callback<bool> callback ) : base(PlayerCashPoint.INIT_CASH, null, callback){
 		}
 
 		public override void onUIComlete(){

@@ -10,7 +10,7 @@ namespace HitBall
     public class HwHongbaoInitWin : HwHongbao_CollectWin
     {
         public HwHongbaoInitWin(Callback<bool> callback)
-               : base(15, null, callback)
+               : base(PlayerCashPoint.INIT_CASH, null, callback)
         {
 
         }
