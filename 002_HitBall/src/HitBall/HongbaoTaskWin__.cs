@@ -18,7 +18,7 @@ namespace HitBall
         {
             GetChild("btnClose").onClick.Set(Close);
             btnTixian = GetChild("btnTixian").asButton;
-            btnTixian.enabled = PlayerData.me.unlockTankId >= 5;
+            btnTixian.enabled = PlayerData.me.unlockTankId >= HongbaoData.UnlockTankId;
             btnTixian.onClick.Set(onClickTixian);
         }
 

@@ -181,7 +181,7 @@ namespace HitBall
                 {
                     new TipFloatWin("已完成提现", 1f);
                 }
-                else if (PlayerData.me.unlockTankId < 5)
+                else if (PlayerData.me.unlockTankId < HongbaoData.UnlockTankId)
                 {
                     new TipFloatWin("未达成目标", 1f);
                 }

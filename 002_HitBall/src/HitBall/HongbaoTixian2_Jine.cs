@@ -47,7 +47,7 @@ namespace HitBall
                 GButton item = amountList.AddItemFromPool() as GButton;
                 TixianConfigActivity conf = HongbaoData.tixianConfigs[i];
                 item.GetChild("mark").visible = conf.type == 1;
-                item.GetChild("mark").text = conf.type == 1 ? string.Format("{0}级坦克", 5) : "";
+                item.GetChild("mark").text = conf.type == 1 ? string.Format("{0}级坦克", HongbaoData.UnlockTankId) : "";
                 item.title = conf.amount + "元";
                 item.data = conf;
                 item.onClick.Set(onSelectChanged);

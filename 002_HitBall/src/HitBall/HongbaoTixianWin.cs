@@ -284,7 +284,7 @@ namespace HitBall
                 var conf = ((TixianConfigActivity)btn.data);
                 if (conf.type == 1)
                 {
-                    if (PlayerData.me.unlockTankId < 5)
+                    if (PlayerData.me.unlockTankId < HongbaoData.UnlockTankId)
                     {
                         new TipFloatWin("未达成目标", 3f);
                         return;
