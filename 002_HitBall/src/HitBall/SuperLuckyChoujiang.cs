@@ -84,12 +84,12 @@ namespace HitBall
 
         private void refresh()
         {
-            int freeLeft = SuperLuckyData.inst.chancesLeft;
-            ctrlState.selectedIndex =freeLeft > 0 ? 0 : 1;
+            int chancesLeft = SuperLuckyData.inst.chancesLeft;
+            ctrlState.selectedIndex =chancesLeft > 0 ? 0 : 1;
             ctrlItem.selectedIndex = 8;
             // The free spins are the first CHANCES_FREE_PER_DAY of each day. With 10 and 2, free
             // means more than 8 left.
-            isFreeChance = freeLeft > (SuperLuckyData.CHANCES_PER_DAY - SuperLuckyData.CHANCES_FREE_PER_DAY);
+            isFreeChance = chancesLeft > (SuperLuckyData.CHANCES_PER_DAY - SuperLuckyData.CHANCES_FREE_PER_DAY);
         }
 
         /// <summary>
@@ -148,8 +148,7 @@ namespace HitBall
         /// </summary>
         void changeItem(object o = null)
         {
-            int t = Mathf.RoundToInt(btnChoujiang.rotation) % 8;
-            ctrlItem.selectedIndex = t;
+            ctrlItem.selectedIndex = Mathf.RoundToInt(btnChoujiang.rotation) % 8;
         }
 
         /// <summary>
@@ -195,19 +194,19 @@ namespace HitBall
                 props[5] = 0;
             }
             int total = 0;
-            foreach (int item in props)
+            foreach (int weight in props)
             {
-                total += item;
+                total += weight;
             }
             // Random.Range with ints excludes total, so getScore lies in [0, total). Slot 7 is the
             // fallback if the loop finds nothing.
             int getScore = UnityEngine.Random.Range(0, total);
-            int temp = 0;
+            int weightSum = 0;
             targetItemIndex = 7;
             for (int i = 0; i < props.Length; i++)
             {
-                temp += props[i];
-                if (getScore < temp)
+                weightSum += props[i];
+                if (getScore < weightSum)
                 {
                     targetItemIndex = i;
                     break;
