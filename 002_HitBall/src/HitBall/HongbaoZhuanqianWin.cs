@@ -21,20 +21,20 @@ namespace HitBall
 				obj.transform.localPosition = new Vector3(0, 10, 100);
 				obj.transform.localScale = Vector3.one*100;
 				obj.transform.localRotation = Quaternion.identity;
-				var gGro = GetChild("effect1").asGraph;
+				var effect = GetChild("effect1").asGraph;
 				// The placeholder display object is disposed before the wrapper takes its place,
 				// so each loaded prefab replaces the graph's content rather than stacking on it.
-				gGro.displayObject.Dispose();
-				gGro.SetNativeObject( new GoWrapper( obj ) );
+				effect.displayObject.Dispose();
+				effect.SetNativeObject( new GoWrapper( obj ) );
 			} );
 			GameCtrl.inst.GetEffectPrefab( "HB_zhuanqian2", (prefab)=>{
 				GameObject obj = GameObject.Instantiate( prefab );
 				obj.transform.localPosition = new Vector3(0, 10, 100);
 				obj.transform.localScale = Vector3.one*100;
 				obj.transform.localRotation = Quaternion.identity;
-				var gGro = GetChild("effect2").asGraph;
-				gGro.displayObject.Dispose();
-				gGro.SetNativeObject( new GoWrapper( obj ) );
+				var effect = GetChild("effect2").asGraph;
+				effect.displayObject.Dispose();
+				effect.SetNativeObject( new GoWrapper( obj ) );
 			} );
 		}
 	}
@@ -71,9 +71,9 @@ namespace HitBall
 				obj.transform.localPosition = new Vector3(0, 10, 100);
 				obj.transform.localScale = Vector3.one*100;
 				obj.transform.localRotation = Quaternion.identity;
-				var gGro = GetChild("effect").asGraph;
-				gGro.displayObject.Dispose();
-				gGro.SetNativeObject( new GoWrapper( obj ) );
+				var effect = GetChild("effect").asGraph;
+				effect.displayObject.Dispose();
+				effect.SetNativeObject( new GoWrapper( obj ) );
 			} );
 
 			// Auto close after 2.5 seconds; no button is wired here, so this timer is the only
@@ -137,9 +137,9 @@ namespace HitBall
 				obj.transform.localPosition = new Vector3(0, 10, 100);
 				obj.transform.localScale = Vector3.one*100;
 				obj.transform.localRotation = Quaternion.identity;
-				var gGro = btnOpen.GetChild("effect").asGraph;
-				gGro.displayObject.Dispose();
-				gGro.SetNativeObject( new GoWrapper( obj ) );
+				var effect = btnOpen.GetChild("effect").asGraph;
+				effect.displayObject.Dispose();
+				effect.SetNativeObject( new GoWrapper( obj ) );
 			} );
 		}
 
@@ -169,9 +169,9 @@ namespace HitBall
 					obj.transform.localPosition = new Vector3(0, 10, 100);
 					obj.transform.localScale = Vector3.one*100;
 					obj.transform.localRotation = Quaternion.identity;
-					var gGro = btnOpened.GetChild("effect").asGraph;
-					gGro.displayObject.Dispose();
-					gGro.SetNativeObject( new GoWrapper( obj ) );
+					var effect = btnOpened.GetChild("effect").asGraph;
+					effect.displayObject.Dispose();
+					effect.SetNativeObject( new GoWrapper( obj ) );
 				} );
 			}
 
