@@ -48,8 +48,8 @@ namespace HitBall
 
         private void newInfo(GTextField info, GTextField follow = null)
         {
-            SuperLuckyItemType item = itemTypes[Random.Range(0, itemTypes.Length)];
-            info.text = string.Format("用户{0}成功兑换{1}", names[nameIndex], SuperLuckyItem.Name(item));
+            SuperLuckyItemType itemType = itemTypes[Random.Range(0, itemTypes.Length)];
+            info.text = string.Format("用户{0}成功兑换{1}", names[nameIndex], SuperLuckyItem.Name(itemType));
             ++nameIndex;
             if (nameIndex >= names.Count)
             {
