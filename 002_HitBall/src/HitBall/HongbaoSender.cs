@@ -12,14 +12,14 @@ namespace HitBall
         public static string EncodeMD5(string code, string code_type = "UTF-8")
         {
             string str = "";
-            using (MD5 mD5 = MD5.Create())
+            using (MD5 md5 = MD5.Create())
             {
-                byte[] buffer = Encoding.GetEncoding(code_type).GetBytes(code);
-                byte[] inArray = mD5.ComputeHash(buffer);
+                byte[] bytes = Encoding.GetEncoding(code_type).GetBytes(code);
+                byte[] hash = md5.ComputeHash(bytes);
                 StringBuilder stringBuilder = new StringBuilder();
-                for (int i = 0; i < inArray.Length; i++)
+                for (int i = 0; i < hash.Length; i++)
                 {
-                    stringBuilder.Append(inArray[i].ToString("x2"));
+                    stringBuilder.Append(hash[i].ToString("x2"));
                 }
 
                 str = stringBuilder.ToString();
