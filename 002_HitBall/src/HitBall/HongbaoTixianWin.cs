@@ -200,7 +200,7 @@ namespace HitBall
         void onClickItem1(EventContext context)
         {
             var data = (((context.sender as GButton).data) as float?);
-            currJine = currJine = data ?? 0;
+            currJine = data ?? 0;
             refreshJine();
         }
 
