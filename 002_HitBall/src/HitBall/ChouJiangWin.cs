@@ -81,10 +81,10 @@ namespace HitBall
 
 			btnGo.visible = false;
 			btnBuy.visible = true;
-			btnBuy.title = "" + 5u;
+			btnBuy.title = "" + PlayerChouJiang.PRICE_DIAMOND;
 
 			// The buy button is disabled when the player has fewer than 5 diamonds.
-			btnBuy.enabled = !PlayerData.me.diamond.LitterThan(5ul);
+			btnBuy.enabled = !PlayerData.me.diamond.LitterThan(PlayerChouJiang.PRICE_DIAMOND);
 
 			ctrlIsChoujiang.selectedIndex = isChouJiang ? 1 : 0;
 		}
@@ -109,7 +109,7 @@ namespace HitBall
 			doGo(() =>
 			{
 				// Diamonds are taken only when the spin finishes, not when the button is clicked.
-				PlayerData.me.DelDiamond(5ul);
+				PlayerData.me.DelDiamond(PlayerChouJiang.PRICE_DIAMOND);
 				PlayerChouJiang.inst.DoChouJiang();
 			});
 		}
@@ -135,14 +135,14 @@ namespace HitBall
 			isChouJiang = true;
 			refresh();
 
-			int rounds = 3;
+			int duration = 3;
 			int max = 6;	// 抽奖项目
 			float oneItemRotate = 360.0f / max;
 			int rotate360 = 360 * 10;
 
 			int itemId = randomItemId();
 			// Until guide 3 is done, a tank roll is turned into item 5.
-			if (itemId == 3 && !PlayerGuide.inst.isGuideDone(3))	// 新手引导：获得2级坦克,先转不到
+			if (itemId == 3 && !PlayerGuide.inst.isGuideDone(PlayerGuide.GUIDE_MAIN_MERGE_TANKS))	// 新手引导：获得2级坦克,先转不到
 				itemId = 5;
 
 			// Slot offset for the result: 10 full turns plus 60 degrees for each slot. For
@@ -154,7 +154,7 @@ namespace HitBall
 			// 转盘声音
 			GameCtrl.PlayShortSound("Sound_choujiang");
 			// The tweener is kept so that onClickBack can kill it.
-			tweener = center.TweenRotate(rotateTo, rounds).OnComplete(() =>
+			tweener = center.TweenRotate(rotateTo, duration).OnComplete(() =>
 			{
 				tweener = null;
 				onTurnDone?.Invoke();
@@ -232,12 +232,12 @@ namespace HitBall
 		{
 			ulong amount = 4;
 			// Grants 4 tanks of the level given by GetRandomTank for the current unlock, plus one.
-			int index = DataConfig.GetRandomTank(PlayerData.me.unlockTankId).randomTank_level_1 + 1;
-			DataConfig.GetTank(index);
+			int level = DataConfig.GetRandomTank(PlayerData.me.unlockTankId).randomTank_level_1 + 1;
+			DataConfig.GetTank(level);
 			new CongratulationWin(CongratulationItemType.TANK, amount, reset);
 			for (uint i = 0; i < amount; ++i)
 			{
-				PlayerData.me.AddTank(index, TankState.GoldBoxed, true);
+				PlayerData.me.AddTank(level, TankState.GoldBoxed, true);
 			}
 		}
 	}

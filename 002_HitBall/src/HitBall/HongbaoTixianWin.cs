@@ -200,7 +200,7 @@ namespace HitBall
         void onClickItem1(EventContext context)
         {
             var data = (((context.sender as GButton).data) as float?);
-            currJine = currJine = data ?? 0;
+            currJine = data ?? 0;
             refreshJine();
         }
 
@@ -284,7 +284,7 @@ namespace HitBall
                 var conf = ((TixianConfigActivity)btn.data);
                 if (conf.type == 1)
                 {
-                    if (PlayerData.me.unlockTankId < 5)
+                    if (PlayerData.me.unlockTankId < HongbaoData.UnlockTankId)
                     {
                         new TipFloatWin("未达成目标", 3f);
                         return;

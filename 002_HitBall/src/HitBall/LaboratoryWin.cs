@@ -31,7 +31,7 @@ namespace HitBall
 		public LaboratoryWin()
 		{
 			if (PlayerLab.inst.doingId > 0) {
-                PlayerGuide.inst.SetGuideDone(15);
+                PlayerGuide.inst.SetGuideDone(PlayerGuide.GUIDE_MAIN_LAB_ACTIVATE);
                 new LabTaskUI();
                 return;
             }
@@ -64,8 +64,8 @@ namespace HitBall
             renderItemWaiting(list.AddItemFromPool());
 
 			// Lab ids are 1-based while list indices are 0-based, e.g. id 2 scrolls to page 1.
-			int id = getDefaultId() - 1;
-			if (id >= 0 && id < DataConfig.LAB_COUNT) list.ScrollToView(id, false);
+			int index = getDefaultId() - 1;
+			if (index >= 0 && index < DataConfig.LAB_COUNT) list.ScrollToView(index, false);
 
 			list.scrollPane.onScroll.Add(showInfo);
 			showInfo();
@@ -73,7 +73,7 @@ namespace HitBall
 			// inst is set only once the UI is built and cleared in doClose, so other code sees it
 			// only while the window is open.
 			inst = this;
-            PlayerGuide.CheckNextGuide(15);
+            PlayerGuide.CheckNextGuide(PlayerGuide.GUIDE_MAIN_LAB_ACTIVATE);
 
         }
         void doClose()
@@ -107,14 +107,14 @@ namespace HitBall
 
         void onClickRight()
         {
-			int id = list.GetFirstChildInView();
-			if (id + 1 < list.numItems) list.ScrollToView(id + 1, true);
+			int index = list.GetFirstChildInView();
+			if (index + 1 < list.numItems) list.ScrollToView(index + 1, true);
         }
 
 		void onClickLeft()
         {
-			int id = list.GetFirstChildInView();
-			if(id > 0) list.ScrollToView(id - 1, true);
+			int index = list.GetFirstChildInView();
+			if(index > 0) list.ScrollToView(index - 1, true);
         }
 
 		void onClickGetTask()

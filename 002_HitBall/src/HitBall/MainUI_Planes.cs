@@ -52,12 +52,12 @@ namespace HitBall {
 		}
 
 		public SortedSet<int> GetTankIds() {
-			SortedSet<int> sortedSet = new SortedSet<int>();
+			SortedSet<int> tankIds = new SortedSet<int>();
 			foreach (MainUI_PlanesTank tank in tanks.Values) {
 				if (tank.playerTank == null) continue;
-				sortedSet.Add(tank.playerTank.tankId);
+				tankIds.Add(tank.playerTank.tankId);
 			}
-			return sortedSet;
+			return tankIds;
 		}
 
 		private void doEventTankUpdated(object _data = null) {
@@ -76,8 +76,8 @@ namespace HitBall {
 		private void onTankDragEnd(MainUI_PlanesTank tank) {
 			isDragingTank = false;
 			sell.SetTankOver(false);
-			foreach (MainUI_PlanesTank mainUI_PlanesTank in tanks.Values) {
-				mainUI_PlanesTank.planeBorder.visible = false;
+			foreach (MainUI_PlanesTank planesTank in tanks.Values) {
+				planesTank.planeBorder.visible = false;
 			}
 			// During the merge guide only merge is allowed and during the sell guide only sell;
 			// outside guides the order merge, move, sell decides which action wins.
@@ -217,8 +217,8 @@ namespace HitBall {
 			}
 			new SellTankWin(tank.planeId, delegate(bool isSell) {
 				if (isSell) {
-					LargeNum largeNum = PlayerData.me.SellTank(tank.planeId, true);
-					sellEffect.PlayAnim(largeNum, null);
+					LargeNum sellGold = PlayerData.me.SellTank(tank.planeId, true);
+					sellEffect.PlayAnim(sellGold, null);
 				} else {
 					setTankToFront(tank);
 					tank.ResetPosition(true);
@@ -333,15 +333,14 @@ namespace HitBall {
 				lastCarsNum = colNum;
 			}
 
-			for (int num = 0; num < count; num++) {
-				int rowIndex = num % colNum;
-				// rowIndex walks columns and colIndex walks rows despite their names: with 3
-				// columns, slot index 4 lands at column 1 of row 1.
-				int colIndex = num / colNum;
+			for (int i = 0; i < count; i++) {
+				int colIndex = i % colNum;
+				// With 3 columns, slot index 4 lands at column 1 of row 1.
+				int rowIndex = i / colNum;
 				// Only the bottom row uses lastX, so a partly filled last row is centred on its
 				// own width instead of starting at the left edge of the grid.
-				float itemStartX = (colIndex + 1 >= rowNum) ? lastX : startX;
-				tanks[num + 1].obj.SetXY(boxWidthAll * rowIndex + itemStartX, boxLengthAll * colIndex + startY);
+				float itemStartX = (rowIndex + 1 >= rowNum) ? lastX : startX;
+				tanks[i + 1].obj.SetXY(boxWidthAll * colIndex + itemStartX, boxLengthAll * rowIndex + startY);
 			}
 		}
 
@@ -435,8 +434,7 @@ namespace HitBall {
 		}
 
 		public MainUI_PlanesTank GetTankForGuideMerge() {
-			MainUI_PlanesTank tank = tanks[1];
-			return tank;
+			return tanks[1];
 		}
 
 		public MainUI_PlanesTank GetTankForGuideSell() {
@@ -820,8 +818,8 @@ namespace HitBall {
 		private void killAllTweeners() {
 			// Tweens still running at dispose are killed so their callbacks do not touch disposed
 			// objects.
-			foreach (GTweener gTweener in tweeners) {
-				gTweener.Kill();
+			foreach (GTweener tweener in tweeners) {
+				tweener.Kill();
 			}
 			tweeners.Clear();
 		}

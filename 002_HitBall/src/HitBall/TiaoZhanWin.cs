@@ -46,7 +46,7 @@ namespace HitBall
         private void init()
         {
             // The challenge score is shown against a fixed total of 20.
-            progress.text = string.Format(GameStrings.Get("fmtTiaoZhanProgress"), PlayerModeTiaoZhan.inst.chapterScore, 20);
+            progress.text = string.Format(GameStrings.Get("fmtTiaoZhanProgress"), PlayerModeTiaoZhan.inst.chapterScore, PlayerModeTiaoZhan.CHAPTER_COUNT);
             refresh();
         }
 
@@ -64,7 +64,7 @@ namespace HitBall
             var list = PlayerLvCheng.inst.infos;
             // Picks a random entry from PlayerLvCheng.inst.infos and passes its id with mode 2; an
             // empty list would make Range return 0 and the indexer throw.
-            MainUI.inst.startGames.goBattleScene(list[UnityEngine.Random.Range(0, list.Count)].id, 2);
+            MainUI.inst.startGames.goBattleScene(list[UnityEngine.Random.Range(0, list.Count)].id, BattleCtrl.MODE_TIAOZHAN);
         }
 
         private void onAdReady(bool isReady)
