@@ -120,7 +120,7 @@ namespace HitBall {
 			GuideUI_Main_StartGame.inst?.Refresh();
 
 			if (PlayerCashPoint.isEnabled && !GameCtrl.isShowingLayerGuide) {
-				PlayerGuide.CheckNextGuide(17);
+				PlayerGuide.CheckNextGuide(PlayerGuide.GUIDE_MAIN_START_ENDLESS_GAME);
 			}
 		}
 

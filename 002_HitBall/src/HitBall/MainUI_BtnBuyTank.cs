@@ -22,7 +22,7 @@ namespace HitBall {
 				refresh();
 			}
 
-			PlayerGuide.CheckNextGuide(3);
+			PlayerGuide.CheckNextGuide(PlayerGuide.GUIDE_MAIN_MERGE_TANKS);
 		}
 
 		private void checkEnabled(object _data = null) {

@@ -8,13 +8,13 @@ namespace HitBall
     /// </summary>
     public class MainUI_Guide : BaseComponent
     {
-        public static int guideNow = 0;
+        public static int guideNow = PlayerGuide.GUIDE_NONE;
         MainUI mainUI;
         public MainUI_Guide(MainUI mainUI) : base()
         {
             this.mainUI = mainUI;
             AddEventListener("GUIDE_NEXT", CheckGuide);
-            guideNow = 0; doCheckGuide();
+            guideNow = PlayerGuide.GUIDE_NONE; doCheckGuide();
         }
 
         void doCheckGuide()
@@ -24,43 +24,43 @@ namespace HitBall
             guideNow = PlayerGuide.inst.GetNextGuideMain();
             switch (guideNow)
             {
-                case 1:
+                case PlayerGuide.GUIDE_MAIN_START_GAME:
                     new GuideUI_Main_StartGame();
                     break;
-                case 2:
+                case PlayerGuide.GUIDE_MAIN_BUY_TANK:
                     new GuideUI_Main_BuyTank();
                     break;
-                case 3:
+                case PlayerGuide.GUIDE_MAIN_MERGE_TANKS:
                     new GuideUI_Main_MergeTank();
                     break;
-                case 4:
+                case PlayerGuide.GUIDE_MAIN_SELL_TANK:
                     new GuideUI_Main_SellTank();
                     break;
-                case 17:
+                case PlayerGuide.GUIDE_MAIN_START_ENDLESS_GAME:
                     // The endless guide only applies with cash points on; otherwise it is skipped
                     // without being marked done.
                     if (!PlayerCashPoint.isEnabled)
                     {
-                        guideNow = 0;
+                        guideNow = PlayerGuide.GUIDE_NONE;
                         return;
                     }
                     new GuideUI_Main_StartEndlessGame();
                     break;
-                case 14:
+                case PlayerGuide.GUIDE_MAIN_LAB_OPEN:
                     new GuideUI_Main_LabOpen();
                     break;
-                case 15:
+                case PlayerGuide.GUIDE_MAIN_LAB_ACTIVATE:
                     // Steps 15 and 16 need their window open; if not, nothing shows, yet the step
                     // is still announced and marked done.
                     if (LaboratoryWin.inst != null)
                         new GuideUI_Main_LabActivate();
                     break;
-                case 16:
+                case PlayerGuide.GUIDE_MAIN_LAB_TASK:
                     if (LabTaskUI.inst != null)
                         new GuideUI_Main_LabTask();
                     break;
                 default:
-                    guideNow = 0;
+                    guideNow = PlayerGuide.GUIDE_NONE;
                     return;
             }
             EventManager.GetInstance.DispatchEvent("GUIDE_SHOW", guideNow);
